@@ -1,4 +1,3 @@
-using MPSBilling.Printers.Workflow;
 using MPSBilling.Printers.Common;
 
 namespace MPSBilling

@@ -1,5 +1,4 @@
 using EapNetworkLib;
-using EapNetworkLib.Protocols;
 
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using EapNetworkLib;
-using EapNetworkLib.Protocols;
 
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;

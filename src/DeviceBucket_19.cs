@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using EapNetworkLib;
-using EapNetworkLib.Protocols;
 
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;

@@ -1,5 +1,6 @@
 using System.Collections;
 using EapNetworkLib;
+using static MPSBilling.Printers.Common.ApplianceDefs;
 using MPSBilling.Protocols;
 
 namespace MPSBilling

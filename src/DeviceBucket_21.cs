@@ -2,6 +2,7 @@ using System;
 
 using System.Linq;
 using EapNetworkLib;
+using static MPSBilling.Printers.Common.ApplianceDefs;
 using MPSBilling.Protocols;
 
 namespace MPSBilling

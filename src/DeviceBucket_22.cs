@@ -1,4 +1,5 @@
 using EapNetworkLib;
+using static MPSBilling.Printers.Common.ApplianceDefs;
 using MPSBilling.Protocols;
 
 namespace MPSBilling

@@ -1,5 +1,6 @@
 using System;
 using EapNetworkLib;
+using static MPSBilling.Printers.Common.ApplianceDefs;
 using System.Linq;
 using MPSBilling.Protocols;
 

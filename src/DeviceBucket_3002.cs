@@ -5,8 +5,6 @@ using EapNetworkLib;
 using MPSBilling.Protocols;
 using MPSBilling.Printers.Common;
 using log4net;
-using MPSBilling.Printers.Common.ApplianceCommon;
-using MPSBilling.Printers.Common.ApplianceCanon;
 
 namespace MPSBilling
 {

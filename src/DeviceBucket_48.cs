@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using EapNetworkLib;
-using EventLogIt;
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using EapNetworkLib;
-using EventLogIt;
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;
 

@@ -1,5 +1,4 @@
 using EapNetworkLib;
-using EventLogIt;
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using EapNetworkLib;
-using MPSBilling.DataHandling;
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;
 

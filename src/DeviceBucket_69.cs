@@ -11,8 +11,6 @@ using EapNetworkLib;
 
 using MPSBilling.Protocols;
 using MPSBilling.Printers;
-using MPSBilling.Pages;
-using MPSBilling.Utility;
 using log4net;
 
 #endregion

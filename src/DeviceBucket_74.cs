@@ -1,8 +1,6 @@
 using EapNetworkLib;
 using MPSBilling.Printers.Common;
-using MPSBilling.Printers.Drivers;
 using MPSBilling.Protocols;
-using MPSBilling.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

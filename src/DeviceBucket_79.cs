@@ -5,7 +5,6 @@ using System.Linq;
 
 using MPSBilling.Protocols;
 using MPSBilling.Printers.Common;
-using MPSBilling.Misc;
 
 using EapNetworkLib;
 

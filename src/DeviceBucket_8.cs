@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using MPSBilling.Protocols;
 using MPSBilling.Printers.Common;
-using MPSBilling.Misc;
 
 using EapNetworkLib;
 

@@ -754,7 +754,7 @@ namespace MPSBilling
             }
         }
         
-        public string getModelNumber()
+        public override string GetModelNumber()
         {
             string modelNumber = "Unknown";
             // The match is exact but case-insensitive. A model not listed in

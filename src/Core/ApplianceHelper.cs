@@ -315,7 +315,7 @@ namespace MPSBilling.Core
                 {
                     return null;
                 }
-                var resultElement = doc.DocumentElement;
+                var resultElement = dh.AddElementNode(doc, eventDtd.DocType, doc);
 
                 // Create appliance node
                 AddApplianceNodes(resultElement, deviceSerialNumberIn, doc);

@@ -91,8 +91,6 @@ namespace MPSBilling.Protocols
                     GeneratePageCountsXml(device, results, usageElement);
                     GenerateEioInfoXml(device, results, usageElement);
 
-                    // The result joins the asset only on success; on either caught exception it
-                    // stays detached, holding only the error entry.
                     assetElement.AppendChild(resultElement);
                 }
                 catch (UsageCollectionException ex)
@@ -114,8 +112,9 @@ namespace MPSBilling.Protocols
             }
             finally
             {
-                // The SNMP manager is released on every exit path, including the early return and
-                // both error paths.
+                // The result, with its usage or its error entry, joins the asset and the SNMP manager
+                // is released on every exit path, including the early return and both error paths.
+                assetElement.AppendChild(resultElement);
                 if (null != device)
                 {
                     device.DestroySnmpMgr();
