@@ -374,7 +374,7 @@ namespace MPSBilling
 		/// <summary>
 		/// Row i of a paper-size table: columns 1..columns of counter i + 1 under prefix.
 		/// </summary>
-		private static string[][] PaperSizeOidRows(string prefix, int columns)
+		protected static string[][] PaperSizeOidRows(string prefix, int columns)
 		{
 			var rows = new string[KPaperSizeRows][];
 			for (int i = 0; i < KPaperSizeRows; i++)
