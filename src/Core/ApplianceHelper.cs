@@ -41,6 +41,8 @@ namespace MPSBilling.Core
                 // The text is appended, so repeated failures on one instance accumulate in
                 // errorDef.
                 errorDef += ApplianceDefs.kLOCAL_ERROR_DEF_CREATEDOC + " STACK-TRACE: " + ex.StackTrace;
+                // The fatal entry needs a root to be recorded under.
+                doc.AppendChild(doc.CreateElement(ApplianceDefs.kUSAGE_COLLECTION));
             }
             if(doc == null)
             {

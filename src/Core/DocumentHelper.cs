@@ -120,6 +120,7 @@ namespace MPSBilling.Core
                 XmlDocument xmlDocument;
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.ValidationType = ValidationType.None;
+                settings.DtdProcessing = DtdProcessing.Parse;
                 XmlReader reader = XmlReader.Create(stringReader, settings);
                 try
                 {

@@ -76,7 +76,9 @@ namespace MPSBilling.Protocols
             {
                 EapMPSBillingLog.Error("wsbucket verifyDeviceAddress error:  " + dqe.Message);
                 // Model and firmware fields may still hold their constructor defaults here,
-                // depending on how far identification got.
+                // depending on how far identification got; the serial read so far is kept.
+                _dHelper.AddTextNode(assetXmlElement, ApplianceDefs.kSERIAL_NUMBER_ELEMENT, DeviceSerialNumber, results);
+                _dHelper.AddTextNode(assetXmlElement, ApplianceDefs.kASSET_ID_ELEMENT, string.IsNullOrEmpty(_deviceGuid) ? ApplianceDefs.kBOGUS_DATA : _deviceGuid, results);
                 addDeviceInfo(assetXmlElement, results);
                 var code = dqe.Code;
                 var verbage = dqe.Verbage;

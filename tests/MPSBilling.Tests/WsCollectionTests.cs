@@ -44,5 +44,29 @@ namespace MPSBilling.Tests
                     .Select(f => File.ReadAllText(Path.Combine(ws, f + ".xml"))),
                 usage.ChildNodes.Cast<XmlNode>().Select(n => ((XmlCDataSection)n.FirstChild).Value));
         }
+
+        /// <summary>
+        /// An identification answer with an internal DTD is parsed, and when the firmware answer
+        /// then fails to parse the asset keeps the serial and asset id beside its coded error.
+        /// </summary>
+        [Fact]
+        public void IdentityReadBeforeAFailedFirmwareAnswerIsKept()
+        {
+            string ws = Directory.CreateTempSubdirectory().FullName;
+            string identification = File.ReadAllText(Path.Combine(Collector.KStandInFolder, "ws", "DeviceIdentification.xml"));
+            File.WriteAllText(Path.Combine(ws, "DeviceIdentification.xml"),
+                identification.Replace("?>", "?><!DOCTYPE sc:DeviceIdentification [<!ELEMENT sc:DeviceIdentification ANY>]>"));
+            File.WriteAllText(Path.Combine(ws, "FIMService.xml"), "firmware: unavailable");
+            using (var printer = new PrinterStandIn.StandInPrinter("127.0.0.19", Path.Combine(Collector.KStandInFolder, "canon.walk"), ws))
+            {
+                printer.Start();
+                XmlElement asset = Collector.Run(TextWriter.Null, "WS,127.0.0.19,,0,ws-2,public,2000").Single();
+
+                Assert.Equal("SIP4A21007 | StandIn Mono 4200dn | SIM4200DN | ", Collector.Identity(asset));
+                Assert.Equal("ws-2", Collector.Text(asset, "AssetId"));
+                Assert.Equal("3.2.2.7", Collector.Text(asset, "Result/AssetError/ErrorCode"));
+            }
+            Directory.Delete(ws, true);
+        }
     }
 }
