@@ -201,7 +201,7 @@ namespace MPSBilling
 		/// <summary>
 		/// Walks the Canon MFP alert table row by row and records toner low or out states per
 		/// colour in trapHash. Each pass reads one row; the loop stops when the next OID leaves the
-		/// severity column or the index stops changing.
+		/// severity column, the index stops changing or a read fails.
 		/// </summary>
 		protected internal virtual void queryCanonTrapTable_Toner(Hashtable trapHash)
 		{
@@ -333,11 +333,11 @@ namespace MPSBilling
 				}
 				catch (DeviceQueryUnsupportedOidException)
 				{
-
+					traversing = false;
 				}
 				catch (DeviceQueryException)
 				{
-
+					traversing = false;
 				}
 			} while (traversing);
 		}
@@ -448,11 +448,11 @@ namespace MPSBilling
 				}
 				catch (DeviceQueryUnsupportedOidException)
 				{
-
+					traversing = false;
 				}
 				catch (DeviceQueryException)
 				{
-
+					traversing = false;
 				}
 			} while (traversing);
 		}
@@ -650,11 +650,11 @@ namespace MPSBilling
 				}
 				catch (DeviceQueryUnsupportedOidException)
 				{
-
+					traversing = false;
 				}
 				catch (DeviceQueryException)
 				{
-
+					traversing = false;
 				}
 			} while (traversing);
 			return returnValue;

@@ -796,9 +796,8 @@ namespace MPSBilling
                                 (KOidSharpHrDeviceIndex + "." + (count + 1))),
                             CultureInfo.InvariantCulture);
 
-                    // HrDeviceMap is static and shared by every instance. Dictionary.Add throws on
-                    // a description that is already present, and the general catch below then ends
-                    // the scan.
+                    // HrDeviceMap belongs to this device. Dictionary.Add throws on a description
+                    // that is already present, and the general catch below then ends the scan.
                     HrDeviceMap.Add(description, index);
 
                     Log.Log("   " + description + " -> " + index);
@@ -853,8 +852,8 @@ namespace MPSBilling
         }
         #endregion
 
-        #region static members
-        private static readonly Dictionary<string, int> HrDeviceMap = new Dictionary<string, int>();
+        #region members
+        private readonly Dictionary<string, int> HrDeviceMap = new Dictionary<string, int>();
         #endregion
 
         protected void querySharpDigitalSendTotal(Pile root)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
 
@@ -94,6 +95,27 @@ namespace MPSBilling.Tests
                     "Print/Color/ColorLarge: TotalPageCount=4100",
                     "Print/Color/ColorSmall: TotalPageCount=30000"
                 }).ToArray()), Collector.Usage(asset, "PageCounts"));
+        }
+
+        /// <summary>
+        /// Each device reads its own hrDeviceTable: a second device in the same run whose rows
+        /// 2-5 have indexes 12-15 (its counters moved with them) gives the same counts.
+        /// </summary>
+        [Fact]
+        public void EachDeviceUsesItsOwnDeviceTableIndexes()
+        {
+            string walk = Path.GetTempFileName();
+            File.WriteAllText(walk, Regex.Replace(File.ReadAllText(Path.Combine(Collector.KStandInFolder, "sharp.walk")),
+                @"^(\.1\.3\.6\.1\.2\.1\.25\.3\.2\.1\.1\.\d+ = INTEGER: |\.1\.3\.6\.1\.4\.1\.2385\.1\.1\.19\.2\.1\.3\.)([2-5])\b", "${1}1$2", RegexOptions.Multiline));
+            using (var printer = new PrinterStandIn.StandInPrinter("127.0.0.18", walk, Path.Combine(Collector.KStandInFolder, "ws")))
+            {
+                printer.Start();
+                XmlElement[] assets = Collector.Run(TextWriter.Null, "SNMP," + _printer.Address + ",,4001,sharp-a,public,2000", "SNMP,127.0.0.18,,4001,sharp-b,public,2000");
+
+                Assert.Null(assets[1].SelectSingleNode("Result/AssetError"));
+                Assert.Equal(Collector.Usage(assets[0], "PageCounts"), Collector.Usage(assets[1], "PageCounts"));
+            }
+            File.Delete(walk);
         }
     }
 }
