@@ -22,6 +22,8 @@ namespace MPSBilling
 		/// collector has been seen.
 		/// </summary>
 		private bool hasConsumables = false;
+		private bool hasPenWipe = false;
+		private bool hasCollectionUnit = false;
 		private sbyte[] penWipeConsumableCurrentState = null;
 		private sbyte[] spittoonConsumableCurrentState = null;
 
@@ -284,6 +286,7 @@ namespace MPSBilling
 					else if (-1 != consumableName.IndexOf("WIPE", StringComparison.InvariantCultureIgnoreCase))
 					{
 						hasConsumables = true;
+						hasPenWipe = true;
 						try
 						{
 							penWipeConsumableCurrentState = stapleCartridgeInfoStatus;
@@ -295,8 +298,9 @@ namespace MPSBilling
 					//New staple HP7602 class is maintenence kits after the four colors +3 for a total index of 7
 					try
 					{
-						// The same variable is reused for slot 7. If this read fails, it still
-						// holds the slot 6 bytes, and those are what the branches below would use.
+						// The same variable is reused for slot 7, cleared first so that a failed read
+						// leaves it null rather than holding the slot 6 bytes.
+						stapleCartridgeInfoStatus = null;
 						stapleCartridgeInfoStatus = this.QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "7.0", "kOID_CONSUMABLE_CURRENT_STATE7.0");
 					}
 					catch (Exception)
@@ -321,6 +325,7 @@ namespace MPSBilling
 						|| (-1 != consumableName.IndexOf("COLLECTOR", StringComparison.InvariantCultureIgnoreCase)))
 					{
 						hasConsumables = true;
+						hasCollectionUnit = true;
 						try
 						{
 							spittoonConsumableCurrentState = stapleCartridgeInfoStatus;
@@ -464,10 +469,10 @@ namespace MPSBilling
 				try
 				{
 					// Slot 6 holds the level and capacity for the pen wipe, matching the slot used
-					// for its state in DoTonerInfoQueries.
+					// for its state in DoTonerInfoQueries; the level counts only when slot 6 is the wipe.
 					queryMaintenanceKitsCheckForNeg2(wipe, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "6", SnmpDefs.kOID_PRTMARKERSUPPLIESMAXCAPACITY + "6",
 							"kOID_PRTMARKERSUPPLIESLEVEL6", "kOID_PRTMARKERSUPPLIESMAXCAPACITY6");
-					wipeConsumableSuccess = true;
+					wipeConsumableSuccess = hasPenWipe;
 				}
 				catch (Exception)
 				{
@@ -502,10 +507,10 @@ namespace MPSBilling
 				try
 				{
 					// Slot 7 holds the collection unit, matching the slot where the spittoon or
-					// collector state was found.
+					// collector state was found; the level counts only when slot 7 is that unit.
 					queryMaintenanceKitsCheckForNeg2(wipe, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "7", SnmpDefs.kOID_PRTMARKERSUPPLIESMAXCAPACITY + "7",
 							"kOID_PRTMARKERSUPPLIESLEVEL7", "kOID_PRTMARKERSUPPLIESMAXCAPACITY7");
-					wipeConsumableSuccess = true;
+					wipeConsumableSuccess = hasCollectionUnit;
 				}
 				catch (Exception)
 				{

@@ -124,6 +124,20 @@ namespace MPSBilling.Tests
         }
 
         /// <summary>
+        /// The levels of supply slots 6 and 7 count as the pen wipe and the collection unit only
+        /// where the slot's description names that part (66: a stapler in 6, a collector in 7).
+        /// </summary>
+        [Fact]
+        public void SlotLevelsCountOnlyForThePartTheSlotHolds()
+        {
+            string walk = Path.Combine(Path.GetTempPath(), "hp-stapler-collector.walk");
+            File.WriteAllText(walk, File.ReadAllText(Path.Combine(Collector.KStandInFolder, "hp.walk"))
+                + File.ReadAllText(Path.Combine(WalksFolder("stapler-collector.walk"), "stapler-collector.walk")));
+            Assert.Equal(new[] { "Consumable[CollectionUnit]{MaintenanceKit=70}" }, Collect(66, walk).Where(line => line.StartsWith("Consumable")));
+            File.Delete(walk);
+        }
+
+        /// <summary>
         /// Collects one device of the bucket from the stand-in printer holding the walk, and
         /// returns the lines of its result.
         /// </summary>
