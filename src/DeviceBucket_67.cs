@@ -166,7 +166,9 @@ namespace MPSBilling
                         TrackedInfo tonerInfo;
                         // The first loop looks up the color with a single-bit ColorHash key, while
                         // the agent loop uses CreateColorString. The two only share an entry when
-                        // both produce the same text.
+                        // both produce the same text. A value that names no color leaves the slot
+                        // out.
+                        if (colorString == null) continue;
                         if (TonerInfos.ContainsKey(colorString))
                         {
                             tonerInfo = (TrackedInfo) TonerInfos[colorString];
@@ -207,7 +209,9 @@ namespace MPSBilling
                             Protocols.SnmpDefs.kOID_POSTFIX_AGENTx_COLORS, "kOID_PREFIX_AGENTx" + i + "kOID_POSTFIX_AGENTx_COLORS");
                         // The agent color value is a bit set that may name two colors, so
                         // CreateColorString is used here rather than a direct ColorHash lookup.
+                        // A value that names no color leaves the head out.
                         string colorString = CreateColorString(color);
+                        if (colorString == null) continue;
                         TrackedInfo tonerInfo;
                         if (TonerInfos.ContainsKey(colorString))
                         {
@@ -284,11 +288,11 @@ namespace MPSBilling
                 {
                     // Bit i of the low mask refers to supply slot i+1, so colors[i] is the value
                     // read at slot i+1 in the first loop. A slot never reached stays 0, and a
-                    // value with no ColorHash entry gives a null colorString.
+                    // value with no ColorHash entry gives a null colorString, so the slot is left out.
                     int cartridgeStatus = 1 << i;
                     string colorString = (string)ColorHash[colors[i]];
 
-                    if ((lowCartridge & cartridgeStatus) == cartridgeStatus)
+                    if (colorString != null && (lowCartridge & cartridgeStatus) == cartridgeStatus)
                     {
                         //populate toner info
                         TrackedInfo tonerInfo;
@@ -309,11 +313,12 @@ namespace MPSBilling
                 for (int i = 0; outCartridge != 0 && KMaxColors > i; i++)
                 {
                     // Same slot mapping as the low-ink loop. A slot that is out is reported here
-                    // even when the first loop skipped it or never reached it.
+                    // even when the first loop skipped it, as long as its stored color value names
+                    // a color.
                     int cartridgeStatus = 1 << i;
                     string colorString = (string)ColorHash[colors[i]];
 
-                    if ((outCartridge & cartridgeStatus) == cartridgeStatus)
+                    if (colorString != null && (outCartridge & cartridgeStatus) == cartridgeStatus)
                     {
                         //populate toner info
                         TrackedInfo tonerInfo;

@@ -116,8 +116,13 @@ namespace MPSBilling
 								ink = SnmpDefs.kALERT_UNKNOWN;
 							}
 							// One record is kept per colour name, so slots and heads that share a
-							// colour add to the same TrackedInfo.
+							// colour add to the same TrackedInfo. A value that names no colour leaves
+							// the slot out.
 							string colorString = ((string)_colorHash[color]);
+							if (colorString == null)
+							{
+								continue;
+							}
 							TrackedInfo tiTonerInfo = null;
 							if (_tonerInfoHash.ContainsKey(colorString))
 							{
@@ -148,8 +153,13 @@ namespace MPSBilling
 					{
 						int color = queryRegister(SnmpDefs.kOID_PREFIX_AGENTx + i + SnmpDefs.kOID_POSTFIX_AGENTx_COLORS, "kOID_PREFIX_AGENTx" + i + "kOID_POSTFIX_AGENTx_COLORS");
 						// A head may serve two colours. Its record key then combines both names,
-						// which keeps it separate from the single-colour cartridge records.
+						// which keeps it separate from the single-colour cartridge records. A
+						// value that names no colour leaves the head out.
 						string head = createColorString(color);
+						if (head == null)
+						{
+							continue;
+						}
 						string status = QueryIntegerObject(SnmpDefs.kOID_PREFIX_AGENTx + i + SnmpDefs.kOID_POSTFIX_AGENTx_TEST_STATUS, "kOID_PREFIX_AGENTx" + i + "kOID_POSTFIX_AGENTx_TEST_STATUS");
 						TrackedInfo tiTonerInfo = null;
 						if (_tonerInfoHash.ContainsKey(head))
@@ -179,9 +189,9 @@ namespace MPSBilling
 					if ((simRegister & colorBit) != colorBit)
 					{ // skip cartridges flagged missing, incorrect or failed, since we can't trust their status codes
 						// This uses the colour read in the first loop. A slot whose query failed
-						// still holds 0 in prevColor.
+						// still holds 0 in prevColor, which names no colour, so it is left out.
 						string colorString = (string)_colorHash[prevColor[color]];
-						if ((lowRegister & colorBit) == colorBit)
+						if (colorString != null && (lowRegister & colorBit) == colorBit)
 						{ // Ink low
 							TrackedInfo tiTonerInfo = null;
 							if (_tonerInfoHash.ContainsKey(colorString))
@@ -203,7 +213,7 @@ namespace MPSBilling
 					if ((simRegister & colorBit) != colorBit)
 					{ // skip cartridges flagged missing, incorrect or failed, since we can't trust their status codes
 						string colorString = (string)_colorHash[prevColor[color]];
-						if ((outRegister & colorBit) == colorBit)
+						if (colorString != null && (outRegister & colorBit) == colorBit)
 						{ // Ink out
 							TrackedInfo tiTonerInfo = null;
 							if (_tonerInfoHash.ContainsKey(colorString))

@@ -204,8 +204,12 @@ namespace MPSBilling
                             }
 
                             // The slot's color value must be a single bit present in _colorHash to
-                            // get a color name.
+                            // get a color name; a slot without one is left out.
                             var colorStr = (string)_colorHash[colorAsInt];
+                            if (colorStr == null)
+                            {
+                                continue;
+                            }
                             TrackedInfo newInfo = null;
                             // One TrackedInfo per color name. The low and out loops below append
                             // to the same entry instead of creating a second one.
@@ -241,9 +245,9 @@ namespace MPSBilling
                     if ((nonColorBits & colorBit) != colorBit)
                     {
                         // The name comes from the color value read for this slot in the level
-                        // loop, not from the slot position.
+                        // loop, not from the slot position. A slot without a name is left out.
                         var colorStr = (string)_colorHash[colors[i]];
-                        if ((lowColorBits & colorBit) == colorBit)
+                        if (colorStr != null && (lowColorBits & colorBit) == colorBit)
                         {
                             TrackedInfo newInfo = null;
                             if (hash.ContainsKey(colorStr))
@@ -270,7 +274,7 @@ namespace MPSBilling
                     if ((nonColorBits & colorBit) != colorBit)
                     {
                         var colorStr = (string)_colorHash[colors[i]];
-                        if ((outColorBits & colorBit) == colorBit)
+                        if (colorStr != null && (outColorBits & colorBit) == colorBit)
                         {
                             TrackedInfo newInfo = null;
                             if (hash.ContainsKey(colorStr))

@@ -197,7 +197,12 @@ namespace MPSBilling
                                 levelStr = SnmpDefs.kALERT_UNKNOWN;
                             }
 
+                            // A value that names no color leaves the slot out.
                             var colorStr = (string)_colorHash[colorAsInt];
+                            if (colorStr == null)
+                            {
+                                continue;
+                            }
                             TrackedInfo newInfo = null;
                             // One entry per color name, shared with the print head, low and out
                             // loops.
@@ -238,8 +243,12 @@ namespace MPSBilling
 
                         // A head can serve two colors. Its key then becomes a combined name, such
                         // as cyan and yellow joined by "And", separate from the single-color
-                        // entries.
+                        // entries. A value that names no color leaves the head out.
                         var colorStr = createColorString(bits);
+                        if (colorStr == null)
+                        {
+                            continue;
+                        }
                         var head =
                             QueryIntegerObject(
                                 SnmpDefs.kOID_PREFIX_AGENTx + i + SnmpDefs.kOID_POSTFIX_AGENTx_TEST_STATUS,
@@ -277,9 +286,10 @@ namespace MPSBilling
                     var colorBit = 1 << i;
                     if ((nonColorBits & colorBit) != colorBit)
                     {
-                        // Uses the color value stored for this slot by the level loop.
+                        // Uses the color value stored for this slot by the level loop. A slot
+                        // whose value names no color is left out.
                         var colorStr = (string)_colorHash[colors[i]];
-                        if ((lowColorBits & colorBit) == colorBit)
+                        if (colorStr != null && (lowColorBits & colorBit) == colorBit)
                         {
                             TrackedInfo newInfo = null;
                             if (hash.ContainsKey(colorStr))
@@ -304,7 +314,7 @@ namespace MPSBilling
                     if ((nonColorBits & colorBit) != colorBit)
                     {
                         var colorStr = (string)_colorHash[colors[i]];
-                        if ((outColorBits & colorBit) == colorBit)
+                        if (colorStr != null && (outColorBits & colorBit) == colorBit)
                         {
                             TrackedInfo newInfo = null;
                             if (hash.ContainsKey(colorStr))

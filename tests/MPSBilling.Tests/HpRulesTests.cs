@@ -124,6 +124,25 @@ namespace MPSBilling.Tests
         }
 
         /// <summary>
+        /// Colour lookups that find no colour leave the slot or head out instead of aborting the
+        /// toner query: a tri-colour supply, a head of colour 0, and low and out flags on slots
+        /// whose colour was never read (67, 72, 76, 78).
+        /// </summary>
+        [Theory]
+        [InlineData(67, "TonerInfos[Black]{TonerLevel=50 PrintHeadStatus=1 TonerControlPanelState=Low}",
+            "PageCounts[Print/All/Total]{TotalPageCount[ImageCount]=0}")]
+        [InlineData(72, "TonerInfos[Black]{TonerLevel=50 PrintHeadStatus=1 TonerControlPanelState=Low}",
+            "PageCounts[Print/All/Total]{TotalPageCount[PageCount]=700}")]
+        [InlineData(76, "TonerInfos[Black]{TonerLevel=50 TonerControlPanelState=Low}",
+            "PageCounts[Print/All/Total]{TotalPageCount[PageCount]=700}")]
+        [InlineData(78, "TonerInfos[Black]{TonerLevel=50 PrintHeadStatus=1 TonerControlPanelState=Low}",
+            "PageCounts[Print/All/Total]")]
+        public void ColourLookupsThatFindNoColourLeaveTheSlotOut(int bucket, params string[] expected)
+        {
+            Assert.Equal(expected, Collect(bucket, "no-colour.walk"));
+        }
+
+        /// <summary>
         /// Collects one device of the bucket from the stand-in printer holding the walk, and
         /// returns the lines of its result.
         /// </summary>
