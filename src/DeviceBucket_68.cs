@@ -31,7 +31,7 @@ namespace MPSBilling
 
         private void createPaperSizeArray()
         {
-            lock (this)
+            lock (typeof(DeviceBucket_68))
             {
                 // The null check on the mono array guards all three arrays, since all three are
                 // assigned together in this block.

@@ -42,7 +42,7 @@ namespace MPSBilling
         /// </summary>
         private void createPaperSizeArray()
         {
-            lock (this)
+            lock (typeof(DeviceBucket_69))
             {
                 if (_monoPaperSizes == null)
                 {

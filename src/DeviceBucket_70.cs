@@ -94,7 +94,7 @@ namespace MPSBilling
 					// stays.
 					tonerInfoCreated = true;
 					queryConsumStatManufactDate(tiTonerInfo, SnmpDefs.kOID_BLACK_CART_MANUFACTURE_DATE,
-						ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_DJ5500_LIGHT_MAGENTA_INK_LEVEL");
+						ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_BLACK_CART_MANUFACTURE_DATE");
 					QueryConsumableModelNumber(tiTonerInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
 					queryConsumStatCartSerialNum(tiTonerInfo, SnmpDefs.kOID_BLACK_CART_SERIAL_NUMBER,
 						ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_BLACK_CART_SERIAL_NUMBER");

@@ -77,9 +77,9 @@ namespace MPSBilling
 
         private void createPaperSizeArray()
         {
-            // The lock is on this instance, while the field it guards is static. Two instances
-            // built at the same time each take their own lock, so both may run the null check.
-            lock (this)
+            // The lock is on the type, as the field it guards is static, so two instances built
+            // at the same time build the table once.
+            lock (typeof(DeviceBucket_74))
             {
                 // The final argument 4 is passed to BuildPaperSizeArray together with the shared
                 // combined-count OIDs. The size list sets which paper-size rows are later queried

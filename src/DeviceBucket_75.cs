@@ -27,10 +27,9 @@ namespace MPSBilling
         /// </summary>
         private void createPaperSizeArray()
         {
-            // Locks the instance, not the type, so two instances built at once on different
-            // threads can both see null and both fill the static arrays. Each pass writes the same
-            // lists from the same inputs.
-            lock (this)
+            // Locks the type, not the instance, so two instances built at once on different
+            // threads cannot both see null or see the mono array before the other two.
+            lock (typeof(DeviceBucket_75))
             {
                 // Only the mono array is tested. All three are assigned together below, so a
                 // non-null mono array means the other two are already built.

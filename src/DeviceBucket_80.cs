@@ -34,10 +34,9 @@ namespace MPSBilling
 
 		private void createPaperSizeArray()
 		{
-			// The lock is on this instance, while the field is static. Two instances built at once
-			// on different threads can both see null and both build the table; each build assigns
-			// a complete array, so readers never see a half-built one.
-			lock ( this )
+			// The lock is on the type, as the field is static, so two instances built at once on
+			// different threads build the table once.
+			lock ( typeof( DeviceBucket_80 ) )
 			{
 				if ( _combinedPaperSizes == null )
 				{
