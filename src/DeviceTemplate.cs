@@ -102,7 +102,7 @@ namespace MPSBilling
 			{
 				queries();
 			}
-			catch (DeviceQueryGeneralException e)
+			catch (Exception e) when (e is DeviceQueryGeneralException || e is DeviceQueryUnsupportedOidException)
 			{
 				throw new UsageCollectionException(e.Message);
 			}

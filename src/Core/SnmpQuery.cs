@@ -90,7 +90,8 @@ namespace MPSBilling.Core
             }
             if (result.Unsupported)
             {
-                throw new DeviceQueryUnsupportedOidException("Unsupported OID " + RequestedOid + " at " + DeviceAddress);
+                throw new DeviceQueryUnsupportedOidException(ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityError, ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION)
+                    + " Unsupported OID " + RequestedOid + " at " + DeviceAddress);
             }
             ReturnedSnmpOid = result.Oid;
             ReturnedSnmpType = result.Type;

@@ -60,18 +60,29 @@ namespace MPSBilling.Tests
         }
 
         /// <summary>
-        /// The SNMP timeout is reported as the asset's coded error, not thrown.
+        /// The SNMP timeout, and a device without the serial number object, are reported as the
+        /// asset's coded error, not thrown.
         /// </summary>
         [Fact]
-        public void UnreachableDeviceGetsACodedErrorEntry()
+        public void UnreachableDeviceOrMissingSerialGetsACodedErrorEntry()
         {
             var errors = new StringWriter();
             XmlElement asset = Collector.Run(errors, "SNMP," + KNobody + ",,3001,gone,public,200").Single();
+            string code = ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityError, ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION);
 
-            Assert.Equal(ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityError, ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION),
-                Collector.Text(asset, "Result/AssetError/ErrorCode"));
+            Assert.Equal(code, Collector.Text(asset, "Result/AssetError/ErrorCode"));
             Assert.Contains(KNobody, Collector.Text(asset, "Result/AssetError/ErrorDef"));
             Assert.Equal("", errors.ToString());
+
+            string walk = Path.GetTempFileName();
+            File.WriteAllLines(walk, File.ReadAllLines(Path.Combine(Collector.KStandInFolder, "canon.walk")).Where(line => !line.StartsWith(".1.3.6.1.2.1.43.5.1.1.17.1 ")));
+            using (var printer = new PrinterStandIn.StandInPrinter("127.0.0.22", walk, Path.Combine(Collector.KStandInFolder, "ws")))
+            {
+                printer.Start();
+                asset = Collector.Run(errors, "SNMP,127.0.0.22,,3001,no-serial,public,2000").Single();
+            }
+            File.Delete(walk);
+            Assert.Equal(code, Collector.Text(asset, "Result/AssetError/ErrorCode"));
         }
 
         /// <summary>
