@@ -988,9 +988,9 @@ namespace MPSBilling
 
             // scan counts
             string scanCount = "";
-            // Unlike the mono and colour scan queries above, only an unsupported OID is caught
-            // here. It ends the method without adding a total, and any other failure propagates to
-            // the caller.
+            // Unlike the mono and colour scan queries above, only an unsupported OID or a device
+            // without the network scanner is caught here. It ends the method without adding a
+            // total, and any other failure propagates to the caller.
             try
             {
                 string OID = this.getDynamicOid(
@@ -1000,7 +1000,7 @@ namespace MPSBilling
 
                 scanCount = this.QueryIntegerObject(OID, OID);
             }
-            catch (DeviceQueryUnsupportedOidException e)
+            catch (Exception e) when (e is DeviceQueryUnsupportedOidException || e is KeyNotFoundException)
             {
                 Log.Log("Encountered exception." +
                         (string.IsNullOrEmpty(e.Message)

@@ -117,5 +117,25 @@ namespace MPSBilling.Tests
             }
             File.Delete(walk);
         }
+
+        /// <summary>
+        /// A device without the network scanner (its hrDeviceTable row names another unit) gives
+        /// every count but those of the scanner (scan and digital send).
+        /// </summary>
+        [Fact]
+        public void DeviceWithoutTheScannerGivesTheOtherCounts()
+        {
+            string walk = Path.GetTempFileName();
+            File.WriteAllText(walk, File.ReadAllText(Path.Combine(Collector.KStandInFolder, "sharp.walk")).Replace("\"NETWORK SCANNER\"", "\"OTHER UNIT\""));
+            using (var printer = new PrinterStandIn.StandInPrinter("127.0.0.18", walk, Path.Combine(Collector.KStandInFolder, "ws")))
+            {
+                printer.Start();
+                XmlElement[] assets = Collector.Run(TextWriter.Null, "SNMP," + _printer.Address + ",,4001,sharp-a,public,2000", "SNMP,127.0.0.18,,4001,no-scanner,public,2000");
+
+                Assert.Null(assets[1].SelectSingleNode("Result/AssetError"));
+                Assert.Equal(Collector.Usage(assets[0], "PageCounts").Where(entry => !entry.StartsWith("Scan/") && !entry.StartsWith("DigitalSend/")), Collector.Usage(assets[1], "PageCounts"));
+            }
+            File.Delete(walk);
+        }
     }
 }
