@@ -103,8 +103,8 @@ namespace MPSBilling.Protocols
                     EapMPSBillingLog.Error("UsageCollector - getSNMP_Usage Unexpected error:  " + ex.Message);
                     // Any other exception is reported under a generic usage-collection code, with
                     // the full exception and stack trace as the detail text.
-                    string errorString = ErrorDefs.BuildErrorStr("4",
-                        "2",
+                    string errorString = ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityFatal,
+                        ErrorDefs.KMajorErrorApp,
                         ApplianceDefs.kMINOR_ERROR_USAGECOLL,
                         ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION);
                     _applianceHelper.AddAssetErrorElement(resultElement, errorString, "Exception: " + ex + " STACK-TRACE: " + ex.StackTrace, results);
@@ -203,15 +203,15 @@ namespace MPSBilling.Protocols
 
             while (consumables.hasMoreElements())
             {
-                TrackedInfo maintenanceKit = consumables.nextElement();
+                TrackedInfo consumable = consumables.nextElement();
                 XmlElement consumableInfo = results.CreateElement(ApplianceDefs.kCONSUMABLE_ELEMENT);
                 usageElement.AppendChild(consumableInfo);
 
-                TransferAttribute(maintenanceKit, consumableInfo, ApplianceDefs.kMAINTENANCE_KIT_TYPE_ATTRIBUTE);
+                TransferAttribute(consumable, consumableInfo, ApplianceDefs.kMAINTENANCE_KIT_TYPE_ATTRIBUTE);
 
-                CreateElementAndTransferValue(maintenanceKit, results, consumableInfo, ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT);
-                CreateElementAndTransferValue(maintenanceKit, results, consumableInfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT);
-                CreateElementAndTransferValue(maintenanceKit, results, consumableInfo, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT);
+                CreateElementAndTransferValue(consumable, results, consumableInfo, ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT);
+                CreateElementAndTransferValue(consumable, results, consumableInfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT);
+                CreateElementAndTransferValue(consumable, results, consumableInfo, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT);
             }
         }
 
@@ -253,16 +253,16 @@ namespace MPSBilling.Protocols
             }
         }
 
-        private static void CreateElementAndTransferValue(IAssetInfo foo, XmlDocument results, XmlNode consumableInfo, string elementName)
+        private static void CreateElementAndTransferValue(IAssetInfo trackedInfo, XmlDocument results, XmlNode parentElement, string elementName)
         {
             // A value the device did not report produces no element at all, so the output omits it
             // rather than writing it empty.
-            TrackedInfo trackedFooElement = foo.getElement(elementName);
-            if (null != trackedFooElement)
+            TrackedInfo trackedElement = trackedInfo.getElement(elementName);
+            if (null != trackedElement)
             {
-                XmlElement xmlFooElement = results.CreateElement(elementName);
-                consumableInfo.AppendChild(xmlFooElement);
-                TransferValue(trackedFooElement, xmlFooElement);
+                XmlElement xmlElement = results.CreateElement(elementName);
+                parentElement.AppendChild(xmlElement);
+                TransferValue(trackedElement, xmlElement);
             }
         }
 
@@ -294,16 +294,16 @@ namespace MPSBilling.Protocols
         private static void DoUsageCollection(IDevice usageDev)
         {
             EapMPSBillingLog.Debug("UsageCollector - doUsageCollection - start - Getting TonerInfos next");
-            var tonerInfos = usageDev.TonerInfos;
+            _ = usageDev.TonerInfos;
             EapMPSBillingLog.Debug("UsageCollector - doUsageCollection - after  TonerInfos");
 
-            var consumables = usageDev.Consumables;
+            _ = usageDev.Consumables;
             EapMPSBillingLog.Debug("UsageCollector - doUsageCollection - after  Consumables");
 
-            var pageCounts = usageDev.PageCounts;
+            _ = usageDev.PageCounts;
             EapMPSBillingLog.Debug("UsageCollector - doUsageCollection - after  PageCounts");
 
-            var eioInfo = usageDev.EioInfo;
+            _ = usageDev.EioInfo;
             EapMPSBillingLog.Debug("UsageCollector - doUsageCollection - done collectiong data");
         }
 

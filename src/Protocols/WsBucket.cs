@@ -62,7 +62,7 @@ namespace MPSBilling.Protocols
         public void GetUsage(XmlDocument results, XmlElement assetXmlElement)
         {
             XmlElement root = results.DocumentElement;
-            XmlElement errorElement = results.CreateElement(ApplianceDefs.kRESULT_ELEMENT);
+            XmlElement resultElement = results.CreateElement(ApplianceDefs.kRESULT_ELEMENT);
 
             /* let's first verify that we actually have a 
              * real printer out there with the given information
@@ -80,10 +80,8 @@ namespace MPSBilling.Protocols
                 _dHelper.AddTextNode(assetXmlElement, ApplianceDefs.kSERIAL_NUMBER_ELEMENT, DeviceSerialNumber, results);
                 _dHelper.AddTextNode(assetXmlElement, ApplianceDefs.kASSET_ID_ELEMENT, string.IsNullOrEmpty(_deviceGuid) ? ApplianceDefs.kBOGUS_DATA : _deviceGuid, results);
                 addDeviceInfo(assetXmlElement, results);
-                var code = dqe.Code;
-                var verbage = dqe.Verbage;
-                _appHelper.AddAssetErrorElement(errorElement, code, verbage, results);
-                assetXmlElement.AppendChild(errorElement);
+                _appHelper.AddAssetErrorElement(resultElement, dqe.Code, dqe.Verbage, results);
+                assetXmlElement.AppendChild(resultElement);
                 root.AppendChild(assetXmlElement);
                 Log.Log("sending an error");
                 return;
@@ -117,7 +115,7 @@ namespace MPSBilling.Protocols
             
             // The usage element hangs under the result element. Each of the four sections below is
             // fetched independently, so one failing endpoint only drops its own CDATA block.
-            var wsUsageElement = _dHelper.AddElementNode(errorElement, ApplianceDefs.kWS_USAGE_ELEMENT, results);
+            var wsUsageElement = _dHelper.AddElementNode(resultElement, ApplianceDefs.kWS_USAGE_ELEMENT, results);
 
             try
             {
@@ -164,9 +162,9 @@ namespace MPSBilling.Protocols
             }
 
             // add the wsUsage Element to the top element
-             errorElement.AppendChild(wsUsageElement);
+             resultElement.AppendChild(wsUsageElement);
             // add the top element to the assetXmlElement
-            assetXmlElement.AppendChild(errorElement);
+            assetXmlElement.AppendChild(resultElement);
             // add the asset xml element to the result
             root.AppendChild(assetXmlElement);
         }
@@ -178,8 +176,8 @@ namespace MPSBilling.Protocols
         /// </summary>
         private void getDeviceIdentificationInfo()
         {
-            string getDeviceIdentificationData = getDeviceIdentification();
-            XmlDocument doc = getDocFromString(getDeviceIdentificationData);
+            string deviceIdentificationData = getDeviceIdentification();
+            XmlDocument doc = getDocFromString(deviceIdentificationData);
 
             // The serial and model are set before the firmware query. They stay set even if the
             // firmware query then fails.
@@ -290,7 +288,7 @@ namespace MPSBilling.Protocols
                 Log.Log("getDocFromString - didn't work: " + _deviceAddress);
                 // The exception message carries the built error code, the description and the
                 // parser message. GetUsage reports all three for the device.
-                var code = ErrorDefs.BuildErrorStr("3", "2", ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION);
+                var code = ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityError, ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_UNKNOWN_EXCEPTION);
                 string desc = ApplianceDefs.kLOCAL_ERROR_DEF_UNKNOWN;
                 throw new DeviceQueryGeneralException(code + " " + desc + " : " + e.Message);
             }
@@ -322,16 +320,14 @@ namespace MPSBilling.Protocols
             setting.DeviceCredentials.AdminPassword = WsDefs.kWS_DEFAULT_PASSWORD;
             setting.DeviceCredentials.RequireValidTLSCertificate = Credentials.RequireValidTLSCertificate;
             setting.Verify = false;
-            var xrSetting = setting;
-            xrSetting.Headers.Add("Content-Type", "application/soap+xml; charset=utf-8");
-            xrSetting.KeepAlive = _useHttpKeepAlives;
+            setting.Headers.Add("Content-Type", "application/soap+xml; charset=utf-8");
+            setting.KeepAlive = _useHttpKeepAlives;
             // A negative configured delay is clamped to zero.
-            xrSetting.GetDelay = _getDelay > 0 ? _getDelay : 0;
+            setting.GetDelay = _getDelay > 0 ? _getDelay : 0;
 
             var mgr = new XmlRestManager();
             EapMPSBillingLog.Debug("wsbucket attempting httpRequest to " + url + "  with ticket " + ticketId);
-            var docStr = mgr.GetSettingValue(_deviceAddress, xrSetting);
-            return docStr;
+            return mgr.GetSettingValue(_deviceAddress, setting);
         }
 
         private void addDeviceInfo(XmlElement assetXmlElement, XmlDocument doc)
@@ -342,32 +338,32 @@ namespace MPSBilling.Protocols
             _dHelper.AddTextNode(assetXmlElement, ApplianceDefs.kFIRMWARE_DATECODE_ELEMENT, _queriedFwDateCode, doc);
         }
 
-        private string getSerialNumberFromDoc(XmlDocument wsDeviceIndentification)
+        private string getSerialNumberFromDoc(XmlDocument wsDeviceIdentification)
         {
             // The match uses the literal "dd:" prefix. A response that binds the namespace to
             // another prefix yields an empty serial.
             XmlElement serialNumberElement = this._dHelper.GetFirstElementsByTagName(
-                        "dd:SerialNumber", wsDeviceIndentification);
+                        "dd:SerialNumber", wsDeviceIdentification);
             if (serialNumberElement == null)
                 return string.Empty;
 
             return serialNumberElement.InnerXml;
         }
 
-        private string getModelNameFromDoc(XmlDocument wsDeviceIndentification)
+        private string getModelNameFromDoc(XmlDocument wsDeviceIdentification)
         {
             XmlElement makeAndModelElement = this._dHelper.GetFirstElementsByTagName(
-                        "dd:MakeAndModel", wsDeviceIndentification);
+                        "dd:MakeAndModel", wsDeviceIdentification);
             if (makeAndModelElement == null)
                 return string.Empty;
 
             return makeAndModelElement.InnerXml;
         }
 
-        private string getModelNumberFromDoc(XmlDocument wsDeviceIndentification)
+        private string getModelNumberFromDoc(XmlDocument wsDeviceIdentification)
         {
             XmlElement modelNumberElement = this._dHelper.GetFirstElementsByTagName(
-                        "dd:ProductNumber", wsDeviceIndentification);
+                        "dd:ProductNumber", wsDeviceIdentification);
 
             if (modelNumberElement == null)
                 return string.Empty;
