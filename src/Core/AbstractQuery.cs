@@ -19,7 +19,7 @@ namespace MPSBilling.Core
         protected string ReturnedSnmpValue;
         protected SnmpOidType ReturnedSnmpType;
         protected sbyte[] ReturnedSnmpValueBytes;
-        protected int RmType;
+        protected int RequestedReturnValueType;
 
         /// <summary>
         /// This default instance is always replaced by the constructor argument.
@@ -50,7 +50,7 @@ namespace MPSBilling.Core
                 SnmpSetting.Version = SnmpVersionType.SNMPV3;
             }
             RequestedOid = SnmpSetting.Oid;
-            RmType = requestedReturnValueType;
+            RequestedReturnValueType = requestedReturnValueType;
             Ex3Port = ex3Port;
             // The timeout from the setting overrides the 2000 ms default.
             QueryTimeoutMillis = snmpSetting.Timeout.TimeoutMillis;

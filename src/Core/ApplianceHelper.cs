@@ -76,13 +76,12 @@ namespace MPSBilling.Core
                 HadAnError = false;
                 var dh = new DocumentHelper();
 
-                var bogusPort = ApplianceDefs.kBOGUS_EIO_PORT_NUMBER;
                 var serialNumber = ApplianceDefs.kBOGUS_DATA;
 
                 // The port check runs on the constant port value. If it fails, the SNMP query is
                 // skipped and the serial number keeps its placeholder value, but the asset
                 // elements are still written.
-                ValidateJetDirectPortNumber(resultElement, bogusPort, resultXmlDocument);
+                ValidateJetDirectPortNumber(resultElement, ApplianceDefs.kBOGUS_EIO_PORT_NUMBER, resultXmlDocument);
                 if(!HadAnError)
                 {
                     try

@@ -14,8 +14,7 @@ namespace MPSBilling.Core
         {
             var fullName = classType.FullName;
             var idx = fullName.LastIndexOf('.') + 1;
-            var className = fullName.Substring(idx, fullName.Length - idx);
-            this.className = className;
+            className = fullName.Substring(idx, fullName.Length - idx);
         }
 
         private readonly string className;

@@ -26,10 +26,10 @@ namespace MPSBilling.Core
             // The document type is named after the usage collection root, while the DTD text
             // passed in may declare a different root. The document is returned with no root
             // element, and callers add one.
-            var dtdx = doc.CreateDocumentType(ApplianceDefs.kUSAGE_COLLECTION, null, null, dtd);
+            var documentType = doc.CreateDocumentType(ApplianceDefs.kUSAGE_COLLECTION, null, null, dtd);
             var docRoot = doc.DocumentElement;
             doc.InsertBefore(xmlDeclaration, docRoot);
-            doc.InsertBefore(dtdx, docRoot);
+            doc.InsertBefore(documentType, docRoot);
             return doc;
         }
 
