@@ -54,69 +54,69 @@ namespace MPSBilling
 
                 //////////////////////////////////////////////////////////////////
                 // create a totals pagecount for MONO printing
-                TrackedInfo CntrA;
+                TrackedInfo monoTotal;
                 // The mono, colour and combined totals are built in that order and each is added
                 // to the pile right after its own queries, so the pile holds them in that order.
-                CntrA = CreatePageCounts(
+                monoTotal = CreatePageCounts(
                     ApplianceDefs.kATTR_PRINT,
                     ApplianceDefs.kATTR_MONOCHROME,
                     ApplianceDefs.kATTR_TOTAL);
 
                 // disk billing pagecount
                 queryDiskTotalPageCount(
-                    CntrA,
+                    monoTotal,
                     SnmpDefs.kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE,
                     "kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE");
 
                 // The returned duplex count is kept because the combined total below needs both
                 // the mono and colour figures; -1 marks a count that was not obtained.
-                int monoDimplexPagecount = queryMonoDimplexPageCounts(CntrA);
+                int monoDimplexPagecount = queryMonoDimplexPageCounts(monoTotal);
 
-                // add CntrA to the pile!
-                PageCountsPile.addElement(CntrA);
+                // add monoTotal to the pile!
+                PageCountsPile.addElement(monoTotal);
 
 
                 //////////////////////////////////////////////////////////////////
                 // create a totals pagecount for COLOR printing
-                TrackedInfo CntrB;
-                CntrB = CreatePageCounts(
+                TrackedInfo colorTotal;
+                colorTotal = CreatePageCounts(
                     ApplianceDefs.kATTR_PRINT,
                     ApplianceDefs.kATTR_COLOR,
                     ApplianceDefs.kATTR_TOTAL);
 
                 // disk billing pagecount
                 queryDiskTotalPageCount(
-                    CntrB,
+                    colorTotal,
                     SnmpDefs.kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE,
                     "kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE");
 
-                int colorDimplexPagecount = queryColorDimplexPageCounts(CntrB);
+                int colorDimplexPagecount = queryColorDimplexPageCounts(colorTotal);
 
-                // add CntrB to the pile!
-                PageCountsPile.addElement(CntrB);
+                // add colorTotal to the pile!
+                PageCountsPile.addElement(colorTotal);
 
 
                 //////////////////////////////////////////////////////////////////
                 // create a totals pagecount for ALL printing
-                TrackedInfo ALL;
-                ALL = CreatePageCounts(
+                TrackedInfo combinedTotal;
+                combinedTotal = CreatePageCounts(
                     ApplianceDefs.kATTR_PRINT,
                     ApplianceDefs.kATTR_ALL,
                     ApplianceDefs.kATTR_TOTAL);
 
                 // disk billing pagecount
-                queryDiskTotalPageCount(ALL);
+                queryDiskTotalPageCount(combinedTotal);
 
                 // Both duplex counts must be present before a combined duplex figure is added, so
                 // a missing mono or colour count leaves the combined bucket without one rather
                 // than holding a partial sum.
                 if (-1 != monoDimplexPagecount && -1 != colorDimplexPagecount)
                 {
-                    addTotalDimplexPageCounts(ALL, monoDimplexPagecount, colorDimplexPagecount);
+                    addTotalDimplexPageCounts(combinedTotal, monoDimplexPagecount, colorDimplexPagecount);
                 }
 
-                // add ALL to the pile
-                PageCountsPile.addElement(ALL);
+                // add combinedTotal to the pile
+                PageCountsPile.addElement(combinedTotal);
 
 
                 // grab mono,color,and combo combined duplex,nup&simplex pagecounts into
@@ -161,7 +161,7 @@ namespace MPSBilling
 
                 // Set only after the level query returns without throwing, so it shows whether a
                 // level was read for black.
-                bool blackMatchForTonerLevelsTrap = false;
+                bool blackLevelRead = false;
                 try
                 {
                     // When no level data is found this throws, which skips the date, model, serial
@@ -170,7 +170,7 @@ namespace MPSBilling
                         blackToner,
                         SnmpDefs.kOID_BLACK_TONER_LEVEL,
                         SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
-                    blackMatchForTonerLevelsTrap = true;
+                    blackLevelRead = true;
 
                     this.queryConsumStatManufactDate(
                         blackToner,
@@ -194,14 +194,14 @@ namespace MPSBilling
                 }
                 catch (NoDataAddedException) { }
 
-                bool cyanMatchForTonerLevelsTrap = false;
+                bool cyanLevelRead = false;
                 try
                 {
                     queryToner_Ink_Levels(
                         cyanToner,
                         SnmpDefs.kOID_CYAN_TONER_LEVEL,
                         SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
-                    cyanMatchForTonerLevelsTrap = true;
+                    cyanLevelRead = true;
 
                     this.queryConsumStatManufactDate(
                         cyanToner,
@@ -225,14 +225,14 @@ namespace MPSBilling
                 }
                 catch (NoDataAddedException) { }
 
-                bool magentaMatchForTonerLevelsTrap = false;
+                bool magentaLevelRead = false;
                 try
                 {
                     queryToner_Ink_Levels(
                         magentaToner,
                         SnmpDefs.kOID_MAGENTA_TONER_LEVEL,
                         SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
-                    magentaMatchForTonerLevelsTrap = true;
+                    magentaLevelRead = true;
 
                     this.queryConsumStatManufactDate(
                         magentaToner,
@@ -256,14 +256,14 @@ namespace MPSBilling
                 }
                 catch (NoDataAddedException) { }
 
-                bool yellowMatchForTonerLevelsTrap = false;
+                bool yellowLevelRead = false;
                 try
                 {
                     queryToner_Ink_Levels(
                         yellowToner,
                         SnmpDefs.kOID_YELLOW_TONER_LEVEL,
                         SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
-                    yellowMatchForTonerLevelsTrap = true;
+                    yellowLevelRead = true;
 
                     this.queryConsumStatManufactDate(
                         yellowToner,
@@ -295,7 +295,7 @@ namespace MPSBilling
                 {
                     // Keys are the supplies indexes used above, each mapped to a list holding that
                     // colour's toner record, so trap results land on the right cartridge.
-                    Hashtable crtgMarkerTable = Hashtable.Synchronized(new Hashtable());
+                    Hashtable tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
                     ArrayList blackArray = ArrayList.Synchronized(new ArrayList(1));
                     ArrayList cyanArray = ArrayList.Synchronized(new ArrayList(1));
                     ArrayList magentaArray = ArrayList.Synchronized(new ArrayList(1));
@@ -306,15 +306,15 @@ namespace MPSBilling
                     magentaArray.Add(magentaToner);
                     yellowArray.Add(yellowToner);
 
-                    crtgMarkerTable["1"] = blackArray;
-                    crtgMarkerTable["2"] = cyanArray;
-                    crtgMarkerTable["3"] = magentaArray;
-                    crtgMarkerTable["4"] = yellowArray;
+                    tonersBySupplyIndex["1"] = blackArray;
+                    tonersBySupplyIndex["2"] = cyanArray;
+                    tonersBySupplyIndex["3"] = magentaArray;
+                    tonersBySupplyIndex["4"] = yellowArray;
 
                     // Fills in low and out states from the trap table; a throw here only means no
                     // trap data and does not stop the toner records from being reported.
                     this.queryTrapTable_Toner(
-                        crtgMarkerTable,
+                        tonersBySupplyIndex,
                         SnmpDefs.kALERT_TONER_LOW_12,
                         SnmpDefs.kALERT_TONER_OUT_13);
                 }
@@ -323,7 +323,7 @@ namespace MPSBilling
 
                 // A toner is reported if its level was read, or else if the trap query set a
                 // control panel state on it; a cartridge with neither is left out of the pile.
-                if (blackMatchForTonerLevelsTrap)
+                if (blackLevelRead)
                 {
                     TonerInfoPile.addElement(blackToner);
                 }
@@ -332,7 +332,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(blackToner);
                 }
 
-                if (cyanMatchForTonerLevelsTrap)
+                if (cyanLevelRead)
                 {
                     TonerInfoPile.addElement(cyanToner);
                 }
@@ -341,7 +341,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(cyanToner);
                 }
 
-                if (magentaMatchForTonerLevelsTrap)
+                if (magentaLevelRead)
                 {
                     TonerInfoPile.addElement(magentaToner);
                 }
@@ -350,7 +350,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(magentaToner);
                 }
 
-                if (yellowMatchForTonerLevelsTrap)
+                if (yellowLevelRead)
                 {
                     TonerInfoPile.addElement(yellowToner);
                 }
