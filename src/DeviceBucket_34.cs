@@ -30,7 +30,7 @@ namespace MPSBilling
             // Every paper size this model can report. All three tables below are built from this
             // one list, so adding or removing a size changes the combined, mono and colour tables
             // together.
-            string[] sIMM = { ApplianceDefs.kATTR_EXEC_1, ApplianceDefs.kATTR_LETTER_2, ApplianceDefs.kATTR_LEGAL_3, ApplianceDefs.kATTR_85X13_10, ApplianceDefs.kATTR_11X17_11, ApplianceDefs.kATTR_55X85_15, ApplianceDefs.kATTR_16K_17, ApplianceDefs.kATTR_JEXEC_18,
+            string[] paperSizeNames = { ApplianceDefs.kATTR_EXEC_1, ApplianceDefs.kATTR_LETTER_2, ApplianceDefs.kATTR_LEGAL_3, ApplianceDefs.kATTR_85X13_10, ApplianceDefs.kATTR_11X17_11, ApplianceDefs.kATTR_55X85_15, ApplianceDefs.kATTR_16K_17, ApplianceDefs.kATTR_JEXEC_18,
                                                 ApplianceDefs.kATTR_8K_19, ApplianceDefs.kATTR_A6_24, ApplianceDefs.kATTR_A5_25, ApplianceDefs.kATTR_A4_26, ApplianceDefs.kATTR_A3_27, ApplianceDefs.kATTR_ISORA3_39, ApplianceDefs.kATTR_JISB6_44, ApplianceDefs.kATTR_JISB5_45,
                                                 ApplianceDefs.kATTR_JISB4_46, ApplianceDefs.kATTR_JPOSTD_72, ApplianceDefs.kATTR_MONARCH_80, ApplianceDefs.kATTR_COM10_81, ApplianceDefs.kATTR_INTDL_90, ApplianceDefs.kATTR_INTC5_91, ApplianceDefs.kATTR_INTB5_100,
                                                 ApplianceDefs.kATTR_CUSTOM_101, ApplianceDefs.kATTR_TABLOID_EXTRA_120, ApplianceDefs.kATTR_LETTER_R_258, ApplianceDefs.kATTR_A4_R_282, ApplianceDefs.kATTR_UNKNOWN_32767 };
@@ -38,9 +38,9 @@ namespace MPSBilling
             // The combined table is built with 2 and the mono and colour tables with 6. The mono
             // and colour tables are then summed into the combined totals, so all three must stay
             // built from the same size list.
-            comboPaperSizes = BuildPaperSizeArray(sIMM, CombinedTotalPaperSizeOids, 2);
-            monoPaperSizes = BuildPaperSizeArray(sIMM, MonoPaperSizeOids, 6);
-            colorPaperSizes = BuildPaperSizeArray(sIMM, ColorPaperSizeOids, 6);
+            comboPaperSizes = BuildPaperSizeArray(paperSizeNames, CombinedTotalPaperSizeOids, 2);
+            monoPaperSizes = BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
+            colorPaperSizes = BuildPaperSizeArray(paperSizeNames, ColorPaperSizeOids, 6);
 
             // The trap table OIDs are added to the query list here because DoTonerInfoQueries
             // reads the toner alert table.
@@ -103,10 +103,10 @@ namespace MPSBilling
 
                 TonerInfoPile = new Pile();
 
-                TrackedInfo pileElement0 = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
-                TrackedInfo pileElement1 = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
-                TrackedInfo pileElement2 = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
-                TrackedInfo pileElement3 = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
+                TrackedInfo blackToner = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
+                TrackedInfo cyanToner = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
+                TrackedInfo magentaToner = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
+                TrackedInfo yellowToner = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
 
                 // Each cartridge is added to the pile only if its level query succeeds. The flag
                 // is set right after the level call, so a later failure in the same block, such as
@@ -116,14 +116,14 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement0, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(blackToner, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
                     blackSuccess = true;
-                    queryConsumStatManufactDate(pileElement0, SnmpDefs.kOID_BLACK_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_BLACK_CART_MANUFACTURE_DATE");
-                    QueryConsumableModelNumber(pileElement0, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
-                    queryConsumStatCartSerialNum(pileElement0, SnmpDefs.kOID_BLACK_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_BLACK_CART_SERIAL_NUMBER");
+                    queryConsumStatManufactDate(blackToner, SnmpDefs.kOID_BLACK_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_BLACK_CART_MANUFACTURE_DATE");
+                    QueryConsumableModelNumber(blackToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
+                    queryConsumStatCartSerialNum(blackToner, SnmpDefs.kOID_BLACK_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_BLACK_CART_SERIAL_NUMBER");
                     // The string "1" is the cartridge index. It must match the
                     // supplies-description suffix above and the trap table key below.
-                    RetrieveCartridgeVerificationInfo(pileElement0, "1");
+                    RetrieveCartridgeVerificationInfo(blackToner, "1");
                 }
                 catch (NoDataAddedException) { }
 
@@ -131,12 +131,12 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement1, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(cyanToner, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
                     cyanSuccess = true;
-                    queryConsumStatManufactDate(pileElement1, SnmpDefs.kOID_CYAN_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_CYAN_CART_MANUFACTURE_DATE");
-                    QueryConsumableModelNumber(pileElement1, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP2");
-                    queryConsumStatCartSerialNum(pileElement1, SnmpDefs.kOID_CYAN_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_CYAN_CART_SERIAL_NUMBER");
-                    RetrieveCartridgeVerificationInfo(pileElement1, "2");
+                    queryConsumStatManufactDate(cyanToner, SnmpDefs.kOID_CYAN_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_CYAN_CART_MANUFACTURE_DATE");
+                    QueryConsumableModelNumber(cyanToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP2");
+                    queryConsumStatCartSerialNum(cyanToner, SnmpDefs.kOID_CYAN_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_CYAN_CART_SERIAL_NUMBER");
+                    RetrieveCartridgeVerificationInfo(cyanToner, "2");
                 }
                 catch (NoDataAddedException) { }
 
@@ -144,12 +144,12 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement2, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(magentaToner, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
                     magentaSuccess = true;
-                    queryConsumStatManufactDate(pileElement2, SnmpDefs.kOID_MAGENTA_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_MAGENTA_CART_MANUFACTURE_DATE");
-                    QueryConsumableModelNumber(pileElement2, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP3");
-                    queryConsumStatCartSerialNum(pileElement2, SnmpDefs.kOID_MAGENTA_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_MAGENTA_CART_SERIAL_NUMBER");
-                    RetrieveCartridgeVerificationInfo(pileElement2, "3");
+                    queryConsumStatManufactDate(magentaToner, SnmpDefs.kOID_MAGENTA_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_MAGENTA_CART_MANUFACTURE_DATE");
+                    QueryConsumableModelNumber(magentaToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP3");
+                    queryConsumStatCartSerialNum(magentaToner, SnmpDefs.kOID_MAGENTA_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_MAGENTA_CART_SERIAL_NUMBER");
+                    RetrieveCartridgeVerificationInfo(magentaToner, "3");
                 }
                 catch (NoDataAddedException) { }
 
@@ -157,12 +157,12 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement3, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(yellowToner, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
                     yellowSuccess = true;
-                    queryConsumStatManufactDate(pileElement3, SnmpDefs.kOID_YELLOW_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_YELLOW_CART_MANUFACTURE_DATE");
-                    QueryConsumableModelNumber(pileElement3, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP4");
-                    queryConsumStatCartSerialNum(pileElement3, SnmpDefs.kOID_YELLOW_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_YELLOW_CART_SERIAL_NUMBER");
-                    RetrieveCartridgeVerificationInfo(pileElement3, "4");
+                    queryConsumStatManufactDate(yellowToner, SnmpDefs.kOID_YELLOW_CART_MANUFACTURE_DATE, ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_YELLOW_CART_MANUFACTURE_DATE");
+                    QueryConsumableModelNumber(yellowToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP4");
+                    queryConsumStatCartSerialNum(yellowToner, SnmpDefs.kOID_YELLOW_CART_SERIAL_NUMBER, ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_YELLOW_CART_SERIAL_NUMBER");
+                    RetrieveCartridgeVerificationInfo(yellowToner, "4");
                 }
                 catch (NoDataAddedException) { }
 
@@ -171,20 +171,20 @@ namespace MPSBilling
                     // Alert rows are routed by supply index: keys "1" to "4" map to the black,
                     // cyan, magenta and yellow elements in that order. Alerts are attached even to
                     // elements later left out of the pile.
-                    Hashtable trapTypes = Hashtable.Synchronized(new Hashtable());
-                    ArrayList trapIndices1 = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList trapIndices2 = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList trapIndices3 = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList trapIndices4 = ArrayList.Synchronized(new ArrayList(1));
-                    trapIndices1.Add(pileElement0);
-                    trapIndices2.Add(pileElement1);
-                    trapIndices3.Add(pileElement2);
-                    trapIndices4.Add(pileElement3);
-                    trapTypes["1"] = trapIndices1;
-                    trapTypes["2"] = trapIndices2;
-                    trapTypes["3"] = trapIndices3;
-                    trapTypes["4"] = trapIndices4;
-                    queryTrapTable_Toner(trapTypes, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+                    Hashtable tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
+                    ArrayList blackTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList cyanTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList magentaTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList yellowTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    blackTonerList.Add(blackToner);
+                    cyanTonerList.Add(cyanToner);
+                    magentaTonerList.Add(magentaToner);
+                    yellowTonerList.Add(yellowToner);
+                    tonersBySupplyIndex["1"] = blackTonerList;
+                    tonersBySupplyIndex["2"] = cyanTonerList;
+                    tonersBySupplyIndex["3"] = magentaTonerList;
+                    tonersBySupplyIndex["4"] = yellowTonerList;
+                    queryTrapTable_Toner(tonersBySupplyIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
                 }
                 catch (NoDataAddedException) { }
 
@@ -207,35 +207,35 @@ namespace MPSBilling
                     // fails, the general catch skips all four checks. Unlike the blocks above,
                     // this catch accepts any exception, so a failure here never stops the toner
                     // pile from being published.
-                    authenticateCartridge(pileElement0, blackCartCurrentState, blackCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
+                    authenticateCartridge(blackToner, blackCartCurrentState, blackCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
 
-                    authenticateCartridge(pileElement1, cyanCartCurrentState, cyanCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
+                    authenticateCartridge(cyanToner, cyanCartCurrentState, cyanCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
 
-                    authenticateCartridge(pileElement2, magentaCartCurrentState, magentaCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
+                    authenticateCartridge(magentaToner, magentaCartCurrentState, magentaCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
 
-                    authenticateCartridge(pileElement3, yellowCartCurrentState, yellowCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
+                    authenticateCartridge(yellowToner, yellowCartCurrentState, yellowCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
                 }
                 catch (Exception) { }
                 // [End] Check for Authenticated Supplies - Data Collection only
                 
                 if (blackSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement0);
+                    TonerInfoPile.addElement(blackToner);
                 }
 
                 if (cyanSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement1);
+                    TonerInfoPile.addElement(cyanToner);
                 }
 
                 if (magentaSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement2);
+                    TonerInfoPile.addElement(magentaToner);
                 }
 
                 if (yellowSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement3);
+                    TonerInfoPile.addElement(yellowToner);
                 }
 
                 TonerInfosQueried = true;

@@ -47,10 +47,10 @@ namespace MPSBilling
             {
                 TonerInfoPile = new Pile();
 
-                TrackedInfo pileElement0 = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
-                TrackedInfo pileElement1 = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
-                TrackedInfo pileElement2 = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
-                TrackedInfo pileElement3 = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
+                TrackedInfo blackToner = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
+                TrackedInfo cyanToner = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
+                TrackedInfo magentaToner = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
+                TrackedInfo yellowToner = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
 
                 // As in the other model, a cartridge is kept only if its level query succeeds. A
                 // missing model number does not drop the level reading.
@@ -58,9 +58,9 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement0, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(blackToner, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
                     blackSuccess = true;
-                    QueryConsumableModelNumber(pileElement0, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
+                    QueryConsumableModelNumber(blackToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
                 }
                 catch (NoDataAddedException) { }
 
@@ -68,9 +68,9 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement1, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(cyanToner, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
                     cyanSuccess = true;
-                    QueryConsumableModelNumber(pileElement1, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP2");
+                    QueryConsumableModelNumber(cyanToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP2");
                 }
                 catch (NoDataAddedException) { }
 
@@ -78,9 +78,9 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement2, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(magentaToner, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
                     magentaSuccess = true;
-                    QueryConsumableModelNumber(pileElement2, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP3");
+                    QueryConsumableModelNumber(magentaToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP3");
                 }
                 catch (NoDataAddedException) { }
 
@@ -88,30 +88,30 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(pileElement3, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
+                    queryToner_Ink_Levels(yellowToner, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
                     yellowSuccess = true;
-                    QueryConsumableModelNumber(pileElement3, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP4");
+                    QueryConsumableModelNumber(yellowToner, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP4");
                 }
                 catch (NoDataAddedException) { }
 
                 if (blackSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement0);
+                    TonerInfoPile.addElement(blackToner);
                 }
 
                 if (cyanSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement1);
+                    TonerInfoPile.addElement(cyanToner);
                 }
 
                 if (magentaSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement2);
+                    TonerInfoPile.addElement(magentaToner);
                 }
 
                 if (yellowSuccess)
                 {
-                    TonerInfoPile.addElement(pileElement3);
+                    TonerInfoPile.addElement(yellowToner);
                 }
 
                 TonerInfosQueried = true;
