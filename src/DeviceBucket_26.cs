@@ -180,25 +180,25 @@ namespace MPSBilling {
                 // query failed, so that alert state can still be attached to them.
                 try {
                     // new traptable call
-                    Hashtable indictoTonerTi = Hashtable.Synchronized(new Hashtable());
-                    ArrayList tb = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList tc = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList td = ArrayList.Synchronized(new ArrayList(1));
-                    ArrayList te = ArrayList.Synchronized(new ArrayList(1));
+                    Hashtable tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
+                    ArrayList blackTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList cyanTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList magentaTonerList = ArrayList.Synchronized(new ArrayList(1));
+                    ArrayList yellowTonerList = ArrayList.Synchronized(new ArrayList(1));
 
-                    tb.Add(blackTonerInfo);
-                    tc.Add(cyanTonerInfo);
-                    td.Add(magentaTonerInfo);
-                    te.Add(yellowTonerInfo);
+                    blackTonerList.Add(blackTonerInfo);
+                    cyanTonerList.Add(cyanTonerInfo);
+                    magentaTonerList.Add(magentaTonerInfo);
+                    yellowTonerList.Add(yellowTonerInfo);
 
                     // The keys "1" to "4" are the same supply indices used for each cartridge
                     // above.
-                    indictoTonerTi["1"] = tb;
-                    indictoTonerTi["2"] = tc;
-                    indictoTonerTi["3"] = td;
-                    indictoTonerTi["4"] = te;
+                    tonersBySupplyIndex["1"] = blackTonerList;
+                    tonersBySupplyIndex["2"] = cyanTonerList;
+                    tonersBySupplyIndex["3"] = magentaTonerList;
+                    tonersBySupplyIndex["4"] = yellowTonerList;
 
-                    queryTrapTable_Toner(indictoTonerTi, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+                    queryTrapTable_Toner(tonersBySupplyIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
                 }
                 catch (NoDataAddedException) {
                 }
