@@ -21,7 +21,7 @@ namespace MPSBilling
     public DeviceBucket_38(NetLibDeviceCredentials credentials, DeviceAddress deviceAddress)
         : base(credentials, deviceAddress)
     {
-      string[] pSizes =
+      string[] paperSizeNames =
       {
         ApplianceDefs.kATTR_LETTER_2,
         ApplianceDefs.kATTR_LEGAL_3,
@@ -52,7 +52,7 @@ namespace MPSBilling
 
       // paperSizes is readonly, so it can only be built here. It must exist before
       // DoPageCountQueries passes it to queryAllPaperSizePageCounts.
-      paperSizes = BuildPaperSizeArray(pSizes, MonoPaperSizeOids, 6);
+      paperSizes = BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
 
       PopulateListWithSnmpTableGetOids();
     }
@@ -154,7 +154,7 @@ namespace MPSBilling
 
         bool isSuccessBlack = false;
 
-        TrackedInfo tme = black.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
+        TrackedInfo controlPanelState = black.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
 
         // Black is still kept without levels if the trap or authentication steps above left a
         // control panel state element on it.
@@ -164,7 +164,7 @@ namespace MPSBilling
         }
         else
         {
-          if (tme != null)
+          if (controlPanelState != null)
           {
             isSuccessBlack = true;
           }

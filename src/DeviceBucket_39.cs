@@ -15,7 +15,7 @@ namespace MPSBilling
 		public DeviceBucket_39(NetLibDeviceCredentials credentials, DeviceAddress deviceAddress)
 			: base(credentials, deviceAddress)
 		{
-			string[] sizeOIDs =
+			string[] paperSizeNames =
 			{
 				ApplianceDefs.kATTR_LETTER_2, ApplianceDefs.kATTR_LEGAL_3, ApplianceDefs.kATTR_A4_26,
 				ApplianceDefs.kATTR_EXEC_1, ApplianceDefs.kATTR_COM10_81, ApplianceDefs.kATTR_MONARCH_80,
@@ -28,7 +28,7 @@ namespace MPSBilling
 				ApplianceDefs.kATTR_ISORA3_39, ApplianceDefs.kATTR_11X17_11, ApplianceDefs.kATTR_A3_27,
 				ApplianceDefs.kATTR_UNKNOWN_32767
 			};
-			paperSizes = DeviceTemplate.BuildPaperSizeArray(sizeOIDs, MonoPaperSizeOids, 6);
+			paperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
 			PopulateListWithSnmpTableGetOids();
 		}
 		protected internal override void DoPageCountQueries()
@@ -91,15 +91,15 @@ namespace MPSBilling
 
 				try
 				{
-					var oidConsumerTable = Hashtable.Synchronized(new Hashtable());
-					var trackedInfo = ArrayList.Synchronized(new ArrayList(1));
-					trackedInfo.Add(blackTonerInfo);
+					var tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
+					var blackTonerList = ArrayList.Synchronized(new ArrayList(1));
+					blackTonerList.Add(blackTonerInfo);
 					// The trap query maps supplies-table index "1" to the black toner record, so
 					// alerts land on the same object that may be added to the pile.
-					oidConsumerTable["1"] = trackedInfo;
+					tonersBySupplyIndex["1"] = blackTonerList;
 
 					//Toner low/out trap Indexes 12 and 13 of printer supplies table
-					queryTrapTable_Toner(oidConsumerTable, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+					queryTrapTable_Toner(tonersBySupplyIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
 				}
 				catch (NoDataAddedException)
 				{
@@ -110,8 +110,8 @@ namespace MPSBilling
 					// Any exception here is swallowed, so a missing or short state object leaves
 					// the toner record without authenticity data instead of aborting the toner
 					// queries.
-					var toner = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
-					authenticateCartridge(blackTonerInfo, toner, toner.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
+					var blackCartCurrentState = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
+					authenticateCartridge(blackTonerInfo, blackCartCurrentState, blackCartCurrentState.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK);
 				}
 				catch (Exception)
 				{
@@ -141,17 +141,17 @@ namespace MPSBilling
 				try
 				{
 					// read maintenance kit
-					TrackedInfo fuserKit = CreateConsumable(ApplianceDefs.kATTR_MAINT_COMBO);
-					QueryConsumableModelNumber(fuserKit, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2",
+					TrackedInfo maintenanceKit = CreateConsumable(ApplianceDefs.kATTR_MAINT_COMBO);
+					QueryConsumableModelNumber(maintenanceKit, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2",
 											   ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT,
 											   "kOID_PRTMARKERSUPPLIESDESCRIP2");
 					//Read Consumables % remaining from table index 2
-					queryMaintenanceKitsCheckForNeg2(fuserKit, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "2",
+					queryMaintenanceKitsCheckForNeg2(maintenanceKit, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "2",
 													 SnmpDefs.kOID_PRTMARKERSUPPLIESMAXCAPACITY + "2", "kOID_PRTMARKERSUPPLIESLEVEL2",
 													 "kOID_PRTMARKERSUPPLIESMAXCAPACITY2");
 					// The kit is added only when both queries finish without NoDataAddedException,
 					// so a kit with no data never reaches the pile.
-					ConsumablesPile.addElement(fuserKit);
+					ConsumablesPile.addElement(maintenanceKit);
 				}
 				catch (NoDataAddedException)
 				{
@@ -159,16 +159,16 @@ namespace MPSBilling
 				try
 				{
 					// read document feeder kit
-					TrackedInfo pickUpRoller = CreateConsumable(ApplianceDefs.kATTR_DOC_FEEDER_KIT);
-					QueryConsumableModelNumber(pickUpRoller, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3",
+					TrackedInfo docFeederKit = CreateConsumable(ApplianceDefs.kATTR_DOC_FEEDER_KIT);
+					QueryConsumableModelNumber(docFeederKit, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3",
 											   ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT,
 											   "kOID_PRTMARKERSUPPLIESDESCRIP3");
 					// The feeder kit reads supplies-table row 3, and the maintenance kit reads row
 					// 2.
-					queryMaintenanceKitsCheckForNeg2(pickUpRoller, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "3",
+					queryMaintenanceKitsCheckForNeg2(docFeederKit, SnmpDefs.kOID_PRTMARKERSUPPLIESLEVEL + "3",
 													 SnmpDefs.kOID_PRTMARKERSUPPLIESMAXCAPACITY + "3", "kOID_PRTMARKERSUPPLIESLEVEL3",
 													 "kOID_PRTMARKERSUPPLIESMAXCAPACITY3");
-					ConsumablesPile.addElement(pickUpRoller);
+					ConsumablesPile.addElement(docFeederKit);
 				}
 				catch (NoDataAddedException)
 				{
