@@ -16,7 +16,7 @@ namespace MPSBilling
         public DeviceBucket_20(NetLibDeviceCredentials credentials, DeviceAddress deviceAddress)
             : base(credentials, deviceAddress)
         {
-            string[] paperIndex = { kATTR_LETTER_2, kATTR_LEGAL_3, kATTR_A4_26, kATTR_EXEC_1, 
+            string[] paperSizeNames = { kATTR_LETTER_2, kATTR_LEGAL_3, kATTR_A4_26, kATTR_EXEC_1, 
             kATTR_COM10_81, kATTR_MONARCH_80, kATTR_INTC5_91, kATTR_INTDL_90, kATTR_JISB5_45, 
             kATTR_INTB5_100, kATTR_CUSTOM_101, kATTR_JPOSTD_72, kATTR_A5_25, kATTR_16K_17, 
             kATTR_JEXEC_18, kATTR_85X13_10, kATTR_ISOB5_65, kATTR_UNKNOWN_32767 };
@@ -24,7 +24,7 @@ namespace MPSBilling
                         
             // Built once here so every page count query reuses the same paper size table instead
             // of rebuilding it.
-            paperSizes = BuildPaperSizeArray(paperIndex, MonoPaperSizeOids, 6);
+            paperSizes = BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
             
             PopulateListWithSnmpTableGetOids();
         }
@@ -50,9 +50,9 @@ namespace MPSBilling
 
         protected internal override void DoTonerInfoQueries()
         {
-            // Used both as the suffix of the supplies descriptor OID and as the key in OidIndex,
+            // Used both as the suffix of the supplies descriptor OID and as the key in tonersBySupplyIndex,
             // so both refer to the same supply entry.
-            string toners = "1";
+            string blackSupplyIndex = "1";
 
             if (false == TonerInfosQueried)
             {
@@ -69,9 +69,9 @@ namespace MPSBilling
                     queryToner_Ink_Levels(tonerInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
                     retrievedTonerInfo = true;
                     queryConsumStatManufactDate(tonerInfo, SnmpDefs.kOID_BLACK_CART_MANUFACTURE_DATE, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT, "kOID_BLACK_CART_MANUFACTURE_DATE");
-                    QueryConsumableModelNumber(tonerInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + toners, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
+                    QueryConsumableModelNumber(tonerInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + blackSupplyIndex, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
                     queryConsumStatCartSerialNum(tonerInfo, SnmpDefs.kOID_BLACK_CART_SERIAL_NUMBER, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT, "kOID_BLACK_CART_SERIAL_NUMBER");
-                    RetrieveCartridgeVerificationInfo(tonerInfo, toners);
+                    RetrieveCartridgeVerificationInfo(tonerInfo, blackSupplyIndex);
                 }
                 catch (NoDataAddedException) { }
                 #endregion
@@ -83,13 +83,13 @@ namespace MPSBilling
                 {
                     // Maps the toner index to the tracked infos that trap-table alerts for that
                     // index should update.
-                    Hashtable OidIndex = Hashtable.Synchronized(new Hashtable());
-                    ArrayList TrackedInfoList = ArrayList.Synchronized(new ArrayList(1));
-                    TrackedInfoList.Add(tonerInfo);
-                    OidIndex[toners] = TrackedInfoList;
+                    Hashtable tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
+                    ArrayList tonerInfoList = ArrayList.Synchronized(new ArrayList(1));
+                    tonerInfoList.Add(tonerInfo);
+                    tonersBySupplyIndex[blackSupplyIndex] = tonerInfoList;
                     // Runs even when the level query failed, because it can still set the control
                     // panel state checked below.
-                    queryTrapTable_Toner(OidIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+                    queryTrapTable_Toner(tonersBySupplyIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
                 }
                 catch (NoDataAddedException) { }
                 #endregion

@@ -15,7 +15,7 @@ namespace MPSBilling
             : 
             base(credentials, deviceAddress)
         {
-            string[] paperSizeOids = new string[]
+            string[] paperSizeNames = new string[]
             {
                 ApplianceDefs.kATTR_LETTER_2,
                 ApplianceDefs.kATTR_LEGAL_3,
@@ -40,7 +40,7 @@ namespace MPSBilling
             };
             // The paper size table is built once here, so every page count pass reuses the same
             // arrays instead of rebuilding them.
-            this.paperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeOids, MonoPaperSizeOids, 6);
+            this.paperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
             // The alert OIDs are queued at construction so they can be fetched together before
             // DoTonerInfoQueries reads them.
             this.PopulateListWithSnmpTableGetOids();
