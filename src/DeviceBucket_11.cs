@@ -59,10 +59,10 @@ namespace MPSBilling
                 TrackedInfo yellowToner = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
                 // These flags record only that the level query returned data. Print-head status
                 // failures do not clear them, because the flag is set before that query runs.
-                bool kBlackInkIsSupported = false;
-                bool kCyanInkIsSupported = false;
-                bool kMagentaInkIsSupported = false;
-                bool kYellowInkIsSupported = false;
+                bool blackInkIsSupported = false;
+                bool cyanInkIsSupported = false;
+                bool magentaInkIsSupported = false;
+                bool yellowInkIsSupported = false;
 
                 // Each colour has its own try block, so a colour the device does not report leaves
                 // the others unaffected. If the level query throws, the print-head status for that
@@ -70,7 +70,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(blackToner, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
-                    kBlackInkIsSupported = true;
+                    blackInkIsSupported = true;
                     queryPrintHeadStatus(blackToner, SnmpDefs.kOID_BLACK_INK_PRINT_HEAD_STATUS, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_BLACK_INK_PRINT_HEAD_STATUS");
                 }
                 catch (NoDataAddedException)
@@ -80,7 +80,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(cyanToner, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
-                    kCyanInkIsSupported = true;
+                    cyanInkIsSupported = true;
                     queryPrintHeadStatus(cyanToner, SnmpDefs.kOID_CYAN_INK_PRINT_HEAD_STATUS, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_CYAN_INK_PRINT_HEAD_STATUS");
                 }
                 catch (NoDataAddedException)
@@ -90,7 +90,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(magentaToner, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
-                    kMagentaInkIsSupported = true;
+                    magentaInkIsSupported = true;
                     queryPrintHeadStatus(magentaToner, SnmpDefs.kOID_MAGENTA_INK_PRINT_HEAD_STATUS, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_MAGENTA_INK_PRINT_HEAD_STATUS");
                 }
                 catch (NoDataAddedException)
@@ -100,7 +100,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(yellowToner, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
-                    kYellowInkIsSupported = true;
+                    yellowInkIsSupported = true;
                     queryPrintHeadStatus(yellowToner, SnmpDefs.kOID_YELLOW_INK_PRINT_HEAD_STATUS, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_YELLOW_INK_PRINT_HEAD_STATUS");
                 }
                 catch (NoDataAddedException)
@@ -110,7 +110,7 @@ namespace MPSBilling
                 // The keys "1" to "4" map each alert colour to a one-element list holding its
                 // TrackedInfo. The decode calls below find the entry to update through this table,
                 // so the keys and the order of the lists must stay paired with the colours.
-                Hashtable ht = Hashtable.Synchronized(new Hashtable());
+                Hashtable tonersByAlertColor = Hashtable.Synchronized(new Hashtable());
                 ArrayList bKList = ArrayList.Synchronized(new ArrayList(1));
                 ArrayList cKList = ArrayList.Synchronized(new ArrayList(1));
                 ArrayList mKList = ArrayList.Synchronized(new ArrayList(1));
@@ -119,10 +119,10 @@ namespace MPSBilling
                 cKList.Add(cyanToner);
                 mKList.Add(magentaToner);
                 yKList.Add(yellowToner);
-                ht["1"] = bKList;
-                ht["2"] = cKList;
-                ht["3"] = mKList;
-                ht["4"] = yKList;
+                tonersByAlertColor["1"] = bKList;
+                tonersByAlertColor["2"] = cKList;
+                tonersByAlertColor["3"] = mKList;
+                tonersByAlertColor["4"] = yKList;
 
                 // The out bits are decoded before the low bits, each from the first byte of its
                 // own binary object. An empty reply skips decoding for that object only. If either
@@ -137,13 +137,13 @@ namespace MPSBilling
                     // throw.
                     if (alertBinary.Length != 0)
                     {
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_BLACK, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_BLACK, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_OUT, SnmpDefs.kBLACK_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_CYAN, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_CYAN, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_OUT, SnmpDefs.kCYAN_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_MAGENTA, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_MAGENTA, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_OUT, SnmpDefs.kMAGENTA_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_YELLOW, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_YELLOW, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_OUT, SnmpDefs.kYELLOW_MASK);
                     }
 
@@ -152,13 +152,13 @@ namespace MPSBilling
                     if (alertBinary.Length != 0)
                     {
 
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_BLACK, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_BLACK, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_LOW, SnmpDefs.kBLACK_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_CYAN, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_CYAN, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_LOW, SnmpDefs.kCYAN_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_MAGENTA, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_MAGENTA, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_LOW, SnmpDefs.kMAGENTA_MASK);
-                        decodeConsumableBitsAndSetControlPanelState(ht, SnmpDefs.kALERT_YELLOW, alertBinary[SnmpDefs.kZERO],
+                        decodeConsumableBitsAndSetControlPanelState(tonersByAlertColor, SnmpDefs.kALERT_YELLOW, alertBinary[SnmpDefs.kZERO],
                             SnmpDefs.kALERT_LOW, SnmpDefs.kYELLOW_MASK);
                     }
                 }
@@ -171,7 +171,7 @@ namespace MPSBilling
 
                 // An unsupported colour is still reported when an alert set its control-panel
                 // state, so an empty or missing cartridge still shows as out or low.
-                if (kBlackInkIsSupported)
+                if (blackInkIsSupported)
                 {
                     TonerInfoPile.addElement(blackToner);
                 }
@@ -180,7 +180,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(blackToner);
                 }
 
-                if (kCyanInkIsSupported)
+                if (cyanInkIsSupported)
                 {
                     TonerInfoPile.addElement(cyanToner);
                 }
@@ -189,7 +189,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(cyanToner);
                 }
 
-                if (kMagentaInkIsSupported)
+                if (magentaInkIsSupported)
                 {
                     TonerInfoPile.addElement(magentaToner);
                 }
@@ -198,7 +198,7 @@ namespace MPSBilling
                     TonerInfoPile.addElement(magentaToner);
                 }
 
-                if (kYellowInkIsSupported)
+                if (yellowInkIsSupported)
                 {
                     TonerInfoPile.addElement(yellowToner);
                 }

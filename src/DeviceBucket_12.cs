@@ -141,12 +141,12 @@ namespace MPSBilling
                 // entry be reported even when no level data came back.
                 try
                 {
-                    Hashtable ht = Hashtable.Synchronized(new Hashtable());
+                    Hashtable tonersBySupplyIndex = Hashtable.Synchronized(new Hashtable());
                     ArrayList blackList = ArrayList.Synchronized(new ArrayList(1));
                     blackList.Add(blackToner);
-                    ht["1"] = blackList;
+                    tonersBySupplyIndex["1"] = blackList;
 
-                    queryTrapTable_Toner(ht, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+                    queryTrapTable_Toner(tonersBySupplyIndex, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
                 }
                 catch (NoDataAddedException)
                 {
