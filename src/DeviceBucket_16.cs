@@ -72,12 +72,12 @@ namespace MPSBilling
             {
                 PageCountsPile = new Pile();
 
-                TrackedInfo mono = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL); // engine
+                TrackedInfo allPageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL); // engine
                 // Unlike DeviceBucket_15, there is no check for disk total support here. The disk
                 // total and paper-size counts are always queried, and duplex counts are never
                 // read.
-                queryDiskTotalPageCount(mono);
-                PageCountsPile.addElement(mono);
+                queryDiskTotalPageCount(allPageCounts);
+                PageCountsPile.addElement(allPageCounts);
 
                 // Paper-size records are added after the total record and before the colour
                 // record.
