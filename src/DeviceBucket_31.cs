@@ -58,10 +58,10 @@ namespace MPSBilling
                       TonerInfoPile = new Pile();
 
                       //Toner status for black, cyan, magenta, and yellow
-                      TrackedInfo PF_blackTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_BLACK);
-                      TrackedInfo PF_cyanTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_CYAN);
-                      TrackedInfo PF_magentaTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA);
-                      TrackedInfo PF_yellowTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_YELLOW);
+                      TrackedInfo blackTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_BLACK);
+                      TrackedInfo cyanTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_CYAN);
+                      TrackedInfo magentaTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA);
+                      TrackedInfo yellowTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_YELLOW);
 
                       bool hasBlackTonerInfo = false;
                       bool hasCyanTonerInfo = false;
@@ -73,41 +73,41 @@ namespace MPSBilling
                       try
                       {
                             //levels and print head status
-                            queryInkLevel( PF_blackTonerInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL" );
+                            queryInkLevel( blackTonerInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL" );
                             // Set before the print head query, so a level reading counts even if
                             // the head status then throws NoDataAddedException.
                             hasBlackTonerInfo = true;
-                            queryPrintHeadStatus( PF_blackTonerInfo, SnmpDefs.kOID_BLACK_INK_PRINT_HEAD_STATUS,
+                            queryPrintHeadStatus( blackTonerInfo, SnmpDefs.kOID_BLACK_INK_PRINT_HEAD_STATUS,
                                             ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_BLACK_INK_PRINT_HEAD_STATUS" );
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_cyanTonerInfo, SnmpDefs.kOID_CYAN_TONER_LEVEL, "kOID_CYAN_TONER_LEVEL" );
+                            queryInkLevel( cyanTonerInfo, SnmpDefs.kOID_CYAN_TONER_LEVEL, "kOID_CYAN_TONER_LEVEL" );
                             hasCyanTonerInfo = true;
 
-                            queryPrintHeadStatus( PF_cyanTonerInfo, SnmpDefs.kOID_CYAN_INK_PRINT_HEAD_STATUS,
+                            queryPrintHeadStatus( cyanTonerInfo, SnmpDefs.kOID_CYAN_INK_PRINT_HEAD_STATUS,
                                             ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_CYAN_INK_PRINT_HEAD_STATUS" );
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_magentaTonerInfo, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, "kOID_MAGENTA_TONER_LEVEL" );
+                            queryInkLevel( magentaTonerInfo, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, "kOID_MAGENTA_TONER_LEVEL" );
                             hasMagentaTonerInfo = true;
 
-                            queryPrintHeadStatus( PF_magentaTonerInfo, SnmpDefs.kOID_MAGENTA_INK_PRINT_HEAD_STATUS,
+                            queryPrintHeadStatus( magentaTonerInfo, SnmpDefs.kOID_MAGENTA_INK_PRINT_HEAD_STATUS,
                                             ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_MAGENTA_INK_PRINT_HEAD_STATUS" );
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_yellowTonerInfo, SnmpDefs.kOID_YELLOW_TONER_LEVEL, "kOID_YELLOW_TONER_LEVEL" );
+                            queryInkLevel( yellowTonerInfo, SnmpDefs.kOID_YELLOW_TONER_LEVEL, "kOID_YELLOW_TONER_LEVEL" );
                             hasYellowTonerInfo = true;
 
-                            queryPrintHeadStatus( PF_yellowTonerInfo, SnmpDefs.kOID_YELLOW_INK_PRINT_HEAD_STATUS,
+                            queryPrintHeadStatus( yellowTonerInfo, SnmpDefs.kOID_YELLOW_INK_PRINT_HEAD_STATUS,
                                             ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, "kOID_YELLOW_INK_PRINT_HEAD_STATUS" );
                       }
                       catch ( NoDataAddedException ) {}
@@ -115,22 +115,22 @@ namespace MPSBilling
                       //Consumable status for black, cyan, magenta, and yellow
                       Hashtable alertsHashtable = Hashtable.Synchronized( new Hashtable() );
 
-                      ArrayList blackTrackedInfo = ArrayList.Synchronized( new ArrayList( 1 ) );
-                      ArrayList cyanTrackedInfo = ArrayList.Synchronized( new ArrayList( 1 ) );
-                      ArrayList magentaTrackedInfo = ArrayList.Synchronized( new ArrayList( 1 ) );
-                      ArrayList yellowTrackedInfo = ArrayList.Synchronized( new ArrayList( 1 ) );
+                      ArrayList blackTonerList = ArrayList.Synchronized( new ArrayList( 1 ) );
+                      ArrayList cyanTonerList = ArrayList.Synchronized( new ArrayList( 1 ) );
+                      ArrayList magentaTonerList = ArrayList.Synchronized( new ArrayList( 1 ) );
+                      ArrayList yellowTonerList = ArrayList.Synchronized( new ArrayList( 1 ) );
 
-                      blackTrackedInfo.Add( PF_blackTonerInfo );
-                      cyanTrackedInfo.Add( PF_cyanTonerInfo );
-                      magentaTrackedInfo.Add( PF_magentaTonerInfo );
-                      yellowTrackedInfo.Add( PF_yellowTonerInfo );
+                      blackTonerList.Add( blackTonerInfo );
+                      cyanTonerList.Add( cyanTonerInfo );
+                      magentaTonerList.Add( magentaTonerInfo );
+                      yellowTonerList.Add( yellowTonerInfo );
 
                       // Keys "1" to "4" hold black, cyan, magenta and yellow; the alert constants
                       // passed to the decoder below are expected to name these same keys.
-                      alertsHashtable["1"] = blackTrackedInfo;
-                      alertsHashtable["2"] = cyanTrackedInfo;
-                      alertsHashtable["3"] = magentaTrackedInfo;
-                      alertsHashtable["4"] = yellowTrackedInfo;
+                      alertsHashtable["1"] = blackTonerList;
+                      alertsHashtable["2"] = cyanTonerList;
+                      alertsHashtable["3"] = magentaTonerList;
+                      alertsHashtable["4"] = yellowTonerList;
 
                       try
                       {
@@ -173,38 +173,38 @@ namespace MPSBilling
 
                       if ( hasBlackTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_blackTonerInfo );
+                            TonerInfoPile.addElement( blackTonerInfo );
                       }
-                      else if ( ( PF_blackTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
+                      else if ( ( blackTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
                       {
-                            TonerInfoPile.addElement( PF_blackTonerInfo );
+                            TonerInfoPile.addElement( blackTonerInfo );
                       }
 
                       if ( hasCyanTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_cyanTonerInfo );
+                            TonerInfoPile.addElement( cyanTonerInfo );
                       }
-                      else if ( ( PF_cyanTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
+                      else if ( ( cyanTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
                       {
-                            TonerInfoPile.addElement( PF_cyanTonerInfo );
+                            TonerInfoPile.addElement( cyanTonerInfo );
                       }
 
                       if ( hasMagentaTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_magentaTonerInfo );
+                            TonerInfoPile.addElement( magentaTonerInfo );
                       }
-                      else if ( ( PF_magentaTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
+                      else if ( ( magentaTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
                       {
-                            TonerInfoPile.addElement( PF_magentaTonerInfo );
+                            TonerInfoPile.addElement( magentaTonerInfo );
                       }
 
                       if ( hasYellowTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_yellowTonerInfo );
+                            TonerInfoPile.addElement( yellowTonerInfo );
                       }
-                      else if ( ( PF_yellowTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
+                      else if ( ( yellowTonerInfo.getElement( ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT ) ) != null )
                       {
-                            TonerInfoPile.addElement( PF_yellowTonerInfo );
+                            TonerInfoPile.addElement( yellowTonerInfo );
                       }
 
                       TonerInfosQueried = true;

@@ -53,10 +53,10 @@ namespace MPSBilling
                       TonerInfoPile = new Pile();
 
                       //Toner status for black, cyan, magenta, and yellow
-                      TrackedInfo PF_blackTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_BLACK);
-                      TrackedInfo PF_cyanTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_CYAN);
-                      TrackedInfo PF_magentaTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA);
-                      TrackedInfo PF_yellowTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_YELLOW);
+                      TrackedInfo blackTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_BLACK);
+                      TrackedInfo cyanTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_CYAN);
+                      TrackedInfo magentaTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA);
+                      TrackedInfo yellowTonerInfo = CreateTonerInfo( ApplianceDefs.kATTR_YELLOW);
 
                       bool hasBlackTonerInfo = false;
                       bool hasCyanTonerInfo = false;
@@ -66,28 +66,28 @@ namespace MPSBilling
                       try
                       {
                             //toner level and combination
-                            queryInkLevel( PF_blackTonerInfo, SnmpDefs.kOID_BLACK_INK_LEVEL, "kOID_BLACK_INK_LEVEL" );
+                            queryInkLevel( blackTonerInfo, SnmpDefs.kOID_BLACK_INK_LEVEL, "kOID_BLACK_INK_LEVEL" );
                             hasBlackTonerInfo = true;
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_cyanTonerInfo, SnmpDefs.kOID_CYAN_INK_LEVEL, "kOID_CYAN_INK_LEVEL" );
+                            queryInkLevel( cyanTonerInfo, SnmpDefs.kOID_CYAN_INK_LEVEL, "kOID_CYAN_INK_LEVEL" );
                             hasCyanTonerInfo = true;
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_magentaTonerInfo, SnmpDefs.kOID_MAGENTA_INK_LEVEL, "kOID_MAGENTA_INK_LEVEL" );
+                            queryInkLevel( magentaTonerInfo, SnmpDefs.kOID_MAGENTA_INK_LEVEL, "kOID_MAGENTA_INK_LEVEL" );
                             hasMagentaTonerInfo = true;
                       }
                       catch ( NoDataAddedException ) {}
 
                       try
                       {
-                            queryInkLevel( PF_yellowTonerInfo, SnmpDefs.kOID_YELLOW_INK_LEVEL, "kOID_YELLOW_INK_LEVEL" );
+                            queryInkLevel( yellowTonerInfo, SnmpDefs.kOID_YELLOW_INK_LEVEL, "kOID_YELLOW_INK_LEVEL" );
                             hasYellowTonerInfo = true;
                       }
                       catch ( NoDataAddedException ) {}
@@ -96,22 +96,22 @@ namespace MPSBilling
                       // here, a colour without a level is left out.
                       if ( hasBlackTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_blackTonerInfo );
+                            TonerInfoPile.addElement( blackTonerInfo );
                       }
 
                       if ( hasCyanTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_cyanTonerInfo );
+                            TonerInfoPile.addElement( cyanTonerInfo );
                       }
 
                       if ( hasMagentaTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_magentaTonerInfo );
+                            TonerInfoPile.addElement( magentaTonerInfo );
                       }
 
                       if ( hasYellowTonerInfo )
                       {
-                            TonerInfoPile.addElement( PF_yellowTonerInfo );
+                            TonerInfoPile.addElement( yellowTonerInfo );
                       }
 
                       TonerInfosQueried = true;
