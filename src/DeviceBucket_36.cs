@@ -373,20 +373,20 @@ namespace MPSBilling
     #endregion DeviceTemplate
 
     // Adjust PH consumption calculation: New formula must be used to support new FW version
-    private static bool IsNewFirmwareVersion(string myString)
+    private static bool IsNewFirmwareVersion(string firmwareVersion)
     {
 
       int intValue;
 
       // This method never checks for null. A null string throws NullReferenceException here, which
       // the caller does not catch.
-      int myStringLength = myString.Length;
+      int firmwareVersionLength = firmwareVersion.Length;
       int startindex = 0;
-      int nextindex = myString.IndexOf('.');
+      int nextindex = firmwareVersion.IndexOf('.');
 
       if (-1 != nextindex)
       {
-        StringBuilder sb = new StringBuilder(myString.Substring(startindex, nextindex));
+        StringBuilder sb = new StringBuilder(firmwareVersion.Substring(startindex, nextindex));
         // A non-numeric field parses as -1, so it is compared as -1 rather than rejected.
         intValue = GetIntegerValue(sb.ToString());
 
@@ -410,9 +410,9 @@ namespace MPSBilling
       startindex += (nextindex + 1);
 
       //Check whether "." is present after the B value.
-      if (startindex < myStringLength)
+      if (startindex < firmwareVersionLength)
       {
-        StringBuilder sb = new StringBuilder(myString.Substring(startindex, myStringLength - startindex));
+        StringBuilder sb = new StringBuilder(firmwareVersion.Substring(startindex, firmwareVersionLength - startindex));
 
         nextindex = sb.ToString().IndexOf('.');
 
@@ -440,9 +440,9 @@ namespace MPSBilling
       startindex += (nextindex + 1);
 
       //Check whether "." is present after the M value.
-      if (startindex < myStringLength)
+      if (startindex < firmwareVersionLength)
       {
-        StringBuilder sb = new StringBuilder(myString.Substring(startindex, myStringLength - startindex));
+        StringBuilder sb = new StringBuilder(firmwareVersion.Substring(startindex, firmwareVersionLength - startindex));
 
         nextindex = sb.ToString().IndexOf('.');
 
@@ -470,9 +470,9 @@ namespace MPSBilling
       startindex += (nextindex + 1);
 
       //Check for the fourth (E) value.
-      if (startindex < myStringLength)
+      if (startindex < firmwareVersionLength)
       {
-        StringBuilder sb = new StringBuilder(myString.Substring(startindex, myStringLength - startindex));
+        StringBuilder sb = new StringBuilder(firmwareVersion.Substring(startindex, firmwareVersionLength - startindex));
 
         nextindex = sb.ToString().IndexOf('.');
 
