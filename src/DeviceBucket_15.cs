@@ -57,28 +57,28 @@ namespace MPSBilling
             if (!PageCountsQueried)
             {
                 PageCountsPile = new Pile();
-                TrackedInfo PageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
+                TrackedInfo pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
                 // Only when the disk total count is supported are per-paper-size and duplex counts
                 // gathered. Otherwise the engine count and the plain duplex count take their
                 // place.
                 if (DiskTotalPageCountSupported)
                 {
-                    queryDiskTotalPageCount(PageCounts);
+                    queryDiskTotalPageCount(pageCounts);
                     // Paper-size counts go straight into PageCountsPile, so they come before the
                     // total record, which is added after this branch.
                     queryAllPaperSizePageCounts(PageCountsPile, ApplianceDefs.kATTR_ALL, paperSizes, false);
-                    queryMonoDimplexPageCounts(PageCounts);
+                    queryMonoDimplexPageCounts(pageCounts);
                 }
                 else
                 {
-                    QueryEnginePageCount(PageCounts);
-                    queryDuplexPageCount(PageCounts);
+                    QueryEnginePageCount(pageCounts);
+                    queryDuplexPageCount(pageCounts);
                 }
-                PageCountsPile.addElement(PageCounts);
+                PageCountsPile.addElement(pageCounts);
 
-                PageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
-                queryColorPageCount(PageCounts);
-                PageCountsPile.addElement(PageCounts);
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
+                queryColorPageCount(pageCounts);
+                PageCountsPile.addElement(pageCounts);
 
                 // Set only after both records are added, so a query that throws leaves the flag
                 // false and the next call starts over with a fresh pile.
