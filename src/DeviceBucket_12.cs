@@ -78,14 +78,14 @@ namespace MPSBilling
                 }
                 catch (DeviceQueryUnsupportedOidException)
                 {
-                    String detailedDescription = ErrorDefs.BuildErrorStr("4",
-                        "2", ApplianceDefs.kMINOR_ERROR_DEVQUERY,
+                    String errorCode = ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityFatal,
+                        ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY,
                         ApplianceDefs.kLOCAL_ERROR_HARD_DISK_MISSING);
                     String localeDescription = ApplianceDefs.kLOCAL_ERROR_DEF_HARD_DISK_MISSING;
 
                     // Throws before PageCountsQueried is set, so the next call tries again from a
                     // new pile.
-                    throw new DeviceQueryGeneralException((detailedDescription + " " + localeDescription));
+                    throw new DeviceQueryGeneralException((errorCode + " " + localeDescription));
                 }
 
                 // Retrieve Fax Page Print Counts
