@@ -20,10 +20,10 @@ namespace MPSBilling
 				// Message is split at the first space only. For example, "E42 Device busy" gives
 				// the code "E42", and a message with no space gives null.
 				String msg = Message, code = null;
-				int quickVerbageIndex = msg.IndexOf( ' ' );
-				if ( quickVerbageIndex != -1 )
+				int spaceIndex = msg.IndexOf( ' ' );
+				if ( spaceIndex != -1 )
 				{
-					code = msg.Substring( 0, quickVerbageIndex );
+					code = msg.Substring( 0, spaceIndex );
 				}
 				return code;
 			}
@@ -39,13 +39,13 @@ namespace MPSBilling
 			get
 			{
 				String msg = Message, verbage = null;
-				int quickVerbageIndex = msg.IndexOf( ' ' );
-				if ( quickVerbageIndex != -1 )
+				int spaceIndex = msg.IndexOf( ' ' );
+				if ( spaceIndex != -1 )
 				{
 					// Everything after the first space is kept, inner spaces included. "E42 Device
 					// busy" gives "Device busy", and a message ending in its first space gives an
 					// empty string.
-					verbage = msg.Substring( quickVerbageIndex + 1 );
+					verbage = msg.Substring( spaceIndex + 1 );
 				}
 				return verbage;
 			}

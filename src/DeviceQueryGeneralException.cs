@@ -28,12 +28,12 @@ public class DeviceQueryGeneralException:DeviceQueryException {
 	public override string Verbage {
 		get {
 			string s=Message;
-			string msg=null;
+			string verbage=null;
 			int i=s.IndexOf(' ');
 			if(i!=(-1)) {
-				msg=s.Substring(i+1);
+				verbage=s.Substring(i+1);
 			}
-			return(msg);
+			return(verbage);
 		}
 	}
 

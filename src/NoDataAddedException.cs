@@ -18,12 +18,12 @@ namespace MPSBilling
 				string msg = Message;
 				string code = null;
 
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					// For "E42 Device offline" this yields "E42"; a message starting with a space
 					// yields an empty string.
-					code = msg.Substring(0, (System.Int32) (i));
+					code = msg.Substring(0, i);
 				}
 
 				return code;
@@ -38,7 +38,7 @@ namespace MPSBilling
 				string msg = Message;
 				string verbage = null;
 
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					verbage = msg.Substring(i + 1);

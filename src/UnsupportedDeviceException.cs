@@ -20,11 +20,11 @@ namespace MPSBilling
 				
 				// Same code-then-text split as the other exceptions: the part before the first
 				// space is the code.
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					// For "U7 Model not supported" the code is "U7" and the rest is the verbage.
-					code = msg.Substring(0, (System.Int32) (i));
+					code = msg.Substring(0, i);
 				}
 				
 				// Null when the message has no space, so callers must check before use.
@@ -40,7 +40,7 @@ namespace MPSBilling
 				
 				System.String verbage = null;
 				
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					verbage = msg.Substring(i + 1);

@@ -15,11 +15,11 @@ namespace MPSBilling
 				System.String code = null;
 				
 				// Splits on the first space only; further spaces stay in the verbage.
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					// For "C3 Timeout on query" this yields "C3".
-					code = msg.Substring(0, (System.Int32) (i));
+					code = msg.Substring(0, i);
 				}
 				
 				return code;
@@ -34,7 +34,7 @@ namespace MPSBilling
 				
 				System.String verbage = null;
 				
-				int i = msg.IndexOf((System.Char) ' ');
+				int i = msg.IndexOf(' ');
 				if (i != - 1)
 				{
 					// Null comes back when no space exists, not the full message.
