@@ -16,12 +16,12 @@ namespace MPSBilling
 		}
 
 		//-----
-		public virtual void  addElement(TrackedInfo pageCounts)
+		public virtual void  addElement(TrackedInfo info)
 		{
 			// The list is created on first add, so a Pile that never received an element keeps a
 			// null table.
 			createInfoTableIfNeeded();
-			_infoTable.Add(pageCounts);
+			_infoTable.Add(info);
 		}
 
 		//-----

@@ -42,12 +42,12 @@ namespace MPSBilling
 		}
 
 		//-----
-		public virtual void setAttribute(System.String key, System.String value_Renamed)
+		public virtual void setAttribute(System.String key, System.String value)
 		{
 			createAttributesTableIfNeeded();
 			// Setting an existing key replaces its value; a null value is stored and reads back as
 			// null.
-			_attributes[key] = value_Renamed;
+			_attributes[key] = value;
 		}
 
 		//-----
@@ -63,11 +63,11 @@ namespace MPSBilling
 		}
 
 		//-----
-		public virtual void setElement(System.String key, System.Object value_Renamed)
+		public virtual void setElement(System.String key, System.Object value)
 		{
 			// setElement takes any object, but getElement only returns TrackedInfo values.
 			createElementsTableIfNeeded();
-			_elements[key] = value_Renamed;
+			_elements[key] = value;
 		}
 
 		//-----
