@@ -4,7 +4,6 @@ using System.Globalization;
 using EapNetworkLib;
 using MPSBilling.Printers.Common;
 using MPSBilling.Protocols;
-using Pile = MPSBilling.Pile;
 
 namespace MPSBilling
 {
@@ -218,19 +217,17 @@ namespace MPSBilling
 				{
 					//--get the first instance of the kOID_CANON_MFP_ALERT_SEVERITY
 					//--that will tell us about the position of the alert indexing
-					string tmp = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY;
-
-					tmp = QueryTableRowObject(tmp + index, "kOID_CANON_MFP_ALERT_SEVERITY");
+					string tmp = QueryTableRowObject(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY + index, "kOID_CANON_MFP_ALERT_SEVERITY");
 
 					// The row value comes back as text with the OID before the first ':' and the
 					// value after it. This keeps the ':' and everything following it.
-					string tmpAlertSeverity = tmp.Substring(tmp.IndexOf(':'));
+					string alertSeverity = tmp.Substring(tmp.IndexOf(':'));
 
 					// Drops the leading ':' and the last character, leaving only the severity
 					// value.
-					tmpAlertSeverity = tmpAlertSeverity.Substring(1, tmpAlertSeverity.Length - 1 - 1);
+					alertSeverity = alertSeverity.Substring(1, alertSeverity.Length - 1 - 1);
 
-					if (tmpAlertSeverity == null)
+					if (alertSeverity == null)
 					{
 						break;
 					}
@@ -239,15 +236,15 @@ namespace MPSBilling
 					// fetch the following row.
 					tmp = tmp.Substring(1, tmp.IndexOf(':') - 1);
 
-					string tmpOid = QueryTableRowObject(tmp, "kOID_CANON_MFP_ALERT_SEVERITY");
+					string nextOid = QueryTableRowObject(tmp, "kOID_CANON_MFP_ALERT_SEVERITY");
 
 					//--strip the oid and the ':' off the numbering
 
-					tmpOid = tmpOid.Substring(1, tmpOid.IndexOf(':') - 1);
+					nextOid = nextOid.Substring(1, nextOid.IndexOf(':') - 1);
 
 					//--get the next oid.  If it isn't prtAlertTable.prtAlertEntry.prtAlertSeverityLevel
 					//--no more indexes to traverse
-					if (tmpOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
+					if (nextOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
 					{
 						// More rows remain only while the next OID is still in the severity
 						// column.
@@ -256,44 +253,44 @@ namespace MPSBilling
 
 					// Only severities 3 and 4 are examined, and only rows in the toner group or
 					// group 5.
-					if (tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
+					if (alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
 					{
 						//--read the next two instances to get the the group, and code.  This will tell use to process this trap
-						string tmpGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
-						if (tmpGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || tmpGroup.Equals(kCANON_ALERT_GROUP_5))
+						string alertGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
+						if (alertGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || alertGroup.Equals(kCANON_ALERT_GROUP_5))
 						{
-							string tmpAlertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
-							int tmpMfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
+							string alertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
+							int mfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
 
-							string colorIndex = getTonerColor(tmpMfpAlertCode);
+							string colorIndex = getTonerColor(mfpAlertCode);
 
 							if (!colorIndex.Equals(SnmpDefs.kALERT_INVALID))
 							{
 								// The printer alert code must be almost empty or empty; the MFP
 								// alert code then decides between low and out for the colour.
-								if (tmpAlertCode.Equals(kCANON_ALMOST_EMPTY) || tmpAlertCode.Equals(kCANON_EMPTY))
+								if (alertCode.Equals(kCANON_ALMOST_EMPTY) || alertCode.Equals(kCANON_EMPTY))
 								{
-									string tmpAlert = SnmpDefs.kALERT_INVALID;
+									string tonerAlert = SnmpDefs.kALERT_INVALID;
 									if (colorIndex.Equals(SnmpDefs.kALERT_BLACK))
 									{
-										tmpAlert = getTonerAlert(tmpMfpAlertCode, kCANON_ALERT_BLACK_OUT, kCANON_ALERT_BLACK_BUFFER_OUT);
+										tonerAlert = getTonerAlert(mfpAlertCode, kCANON_ALERT_BLACK_OUT, kCANON_ALERT_BLACK_BUFFER_OUT);
 									}
 									else if (colorIndex.Equals(SnmpDefs.kALERT_CYAN))
 									{
-										tmpAlert = getTonerAlert(tmpMfpAlertCode, kCANON_ALERT_CYAN_OUT, kCANON_ALERT_CYAN_BUFFER_OUT);
+										tonerAlert = getTonerAlert(mfpAlertCode, kCANON_ALERT_CYAN_OUT, kCANON_ALERT_CYAN_BUFFER_OUT);
 									}
 									else if (colorIndex.Equals(SnmpDefs.kALERT_MAGENTA))
 									{
-										tmpAlert = getTonerAlert(tmpMfpAlertCode, kCANON_ALERT_MAGENTA_OUT, kCANON_ALERT_MAGENTA_BUFFER_OUT);
+										tonerAlert = getTonerAlert(mfpAlertCode, kCANON_ALERT_MAGENTA_OUT, kCANON_ALERT_MAGENTA_BUFFER_OUT);
 									}
 									else if (colorIndex.Equals(SnmpDefs.kALERT_YELLOW))
 									{
-										tmpAlert = getTonerAlert(tmpMfpAlertCode, kCANON_ALERT_YELLOW_OUT, kCANON_ALERT_YELLOW_BUFFER_OUT);
+										tonerAlert = getTonerAlert(mfpAlertCode, kCANON_ALERT_YELLOW_OUT, kCANON_ALERT_YELLOW_BUFFER_OUT);
 									}
 
-									if (!tmpAlert.Equals(SnmpDefs.kALERT_INVALID))
+									if (!tonerAlert.Equals(SnmpDefs.kALERT_INVALID))
 									{
-										addCPState(trapHash, colorIndex, tmpAlert);
+										addCPState(trapHash, colorIndex, tonerAlert);
 									}
 								}
 							}
@@ -307,22 +304,22 @@ namespace MPSBilling
 					{
 
 						//--get the length of the index
-						int returnedIndexLength = tmp.Length;
+						int returnedOidLength = tmp.Length;
 						//--get the length of the oid
-						int requestIndexLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
+						int columnOidLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
 						//--get the snmp index that was returned from the device
 						try
 						{
-							string tmpIndex = tmp.Substring(requestIndexLength, returnedIndexLength - requestIndexLength);
+							string returnedIndex = tmp.Substring(columnOidLength, returnedOidLength - columnOidLength);
 							//--check the snmp index to see if it is the same that was previously used
 							//--if so, we are alone some break
-							if (tmpIndex.Equals(index))
+							if (returnedIndex.Equals(index))
 							{
 								traversing = false;
 							}
 							else
 							{
-								index = tmpIndex;
+								index = returnedIndex;
 							}
 						}
 						catch (System.ArgumentOutOfRangeException)
@@ -361,46 +358,44 @@ namespace MPSBilling
 				{
 					//--get the first instance of the kOID_CANON_MFP_ALERT_SEVERITY
 					//--that will tell us about the position of the alert indexing
-					string tmp = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY;
+					string tmp = QueryTableRowObject(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY + index, "kOID_CANON_MFP_ALERT_SEVERITY");
 
-					tmp = QueryTableRowObject(tmp + index, "kOID_CANON_MFP_ALERT_SEVERITY");
+					string alertSeverity = tmp.Substring(tmp.IndexOf(':'));
 
-					string tmpAlertSeverity = tmp.Substring(tmp.IndexOf(':'));
+					alertSeverity = alertSeverity.Substring(1, alertSeverity.Length - 1 - 1);
 
-					tmpAlertSeverity = tmpAlertSeverity.Substring(1, tmpAlertSeverity.Length - 1 - 1);
-
-					if (tmpAlertSeverity == null)
+					if (alertSeverity == null)
 					{
 						break;
 					}
 
 					tmp = tmp.Substring(1, tmp.IndexOf(':') - 1);
 
-					string tmpOid = QueryTableRowObject(tmp, "kOID_CANON_MFP_ALERT_SEVERITY");
+					string nextOid = QueryTableRowObject(tmp, "kOID_CANON_MFP_ALERT_SEVERITY");
 
 					//--strip the oid and the ':' off the numbering
 
-					tmpOid = tmpOid.Substring(1, tmpOid.IndexOf(':') - 1);
+					nextOid = nextOid.Substring(1, nextOid.IndexOf(':') - 1);
 
 					//--get the next oid.  If it isn't prtAlertTable.prtAlertEntry.prtAlertSeverityLevel
 					//--no more indexes to traverse
-					if (tmpOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
+					if (nextOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
 					{
 						traversing = true;
 					}
 
-					if (tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
+					if (alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
 					{
 						//--read the next two instances to get the the group, and code.  This will tell use to process this trap
-						string tmpGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
-						if (tmpGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || tmpGroup.Equals(kCANON_ALERT_GROUP_5))
+						string alertGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
+						if (alertGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || alertGroup.Equals(kCANON_ALERT_GROUP_5))
 						{
-							string tmpAlertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
-							int tmpMfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
+							string alertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
+							int mfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
 
-							string colorIndex = getTonerColor(tmpMfpAlertCode);
+							string colorIndex = getTonerColor(mfpAlertCode);
 
-							if (!colorIndex.Equals(SnmpDefs.kALERT_INVALID) && tmpAlertCode.Equals(kCANON_PRT_ALERT_CODE_2))
+							if (!colorIndex.Equals(SnmpDefs.kALERT_INVALID) && alertCode.Equals(kCANON_PRT_ALERT_CODE_2))
 							{
 
 								// Re-read for every matching row; the out bit takes precedence
@@ -422,22 +417,22 @@ namespace MPSBilling
 					{
 
 						//--get the length of the index
-						int returnedIndexLength = tmp.Length;
+						int returnedOidLength = tmp.Length;
 						//--get the length of the oid
-						int requestIndexLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
+						int columnOidLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
 						//--get the snmp index that was returned from the device
 						try
 						{
-							string tmpIndex = tmp.Substring(requestIndexLength, returnedIndexLength - requestIndexLength);
+							string returnedIndex = tmp.Substring(columnOidLength, returnedOidLength - columnOidLength);
 							//--check the snmp index to see if it is the same that was previously used
 							//--if so, we are alone some break
-							if (tmpIndex.Equals(index))
+							if (returnedIndex.Equals(index))
 							{
 								traversing = false;
 							}
 							else
 							{
-								index = tmpIndex;
+								index = returnedIndex;
 							}
 						}
 						catch (System.ArgumentOutOfRangeException)
@@ -521,15 +516,13 @@ namespace MPSBilling
 				{
 					//--get the first instance of the kOID_CANON_MFP_ALERT_SEVERITY
 					//--that will tell us about the position of the alert indexing
-					string tmp = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY;
+					string tmp = QueryTableRowObject(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY + index, "kOID_CANON_MFP_ALERT_SEVERITY");
 
-					tmp = QueryTableRowObject(tmp + index, "kOID_CANON_MFP_ALERT_SEVERITY");
+					string alertSeverity = tmp.Substring(tmp.IndexOf(':'));
 
-					string tmpAlertSeverity = tmp.Substring(tmp.IndexOf(':'));
+					alertSeverity = alertSeverity.Substring(1, alertSeverity.Length - 1 - 1);
 
-					tmpAlertSeverity = tmpAlertSeverity.Substring(1, tmpAlertSeverity.Length - 1 - 1);
-
-					if (tmpAlertSeverity == null)
+					if (alertSeverity == null)
 					{
 						return index;
 					}
@@ -537,42 +530,42 @@ namespace MPSBilling
 					//--some debugging code here
 					try
 					{
-						string tmpPrtAlertSeverityLevel = GetNextValue(SnmpDefs.kOID_PRTALERT_SEVERITYLEVEL, index);
-						string tmpPrtAlertTrainingLevel = GetNextValue(SnmpDefs.kOID_PRTALERT_TRAININGLEVEL, index);
-						string tmpCanMFPAlertDescription = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_DESCRIP, index);
-						string tmpCanMFPAlertCode = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index);
-						int tmpCanMFPStatusCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_STATUS_CODE, index));
-						string tmpCanMFPAlertSeverityLevel = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY, index);
-						string tmpCanMFPAlertTrainingLevel = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_TRAINING, index);
-						string tmpPrtAlertGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
-						string tmpPrtAlertDescription = GetNextValue(SnmpDefs.kOID_PRTALERT_DESCRIPTION, index);
-						string tmpPrtAlertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
+						string prtAlertSeverityLevel = GetNextValue(SnmpDefs.kOID_PRTALERT_SEVERITYLEVEL, index);
+						string prtAlertTrainingLevel = GetNextValue(SnmpDefs.kOID_PRTALERT_TRAININGLEVEL, index);
+						string canMFPAlertDescription = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_DESCRIP, index);
+						string canMFPAlertCode = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index);
+						int canMFPStatusCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_STATUS_CODE, index));
+						string canMFPAlertSeverityLevel = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY, index);
+						string canMFPAlertTrainingLevel = GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_TRAINING, index);
+						string prtAlertGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
+						string prtAlertDescription = GetNextValue(SnmpDefs.kOID_PRTALERT_DESCRIPTION, index);
+						string prtAlertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
 
-						Log.Log("index: " + index + "prtAlertSeverityLevel: " + tmpPrtAlertSeverityLevel);
-						Log.Log("index: " + index + "prtAlertTrainingLevel: " + tmpPrtAlertTrainingLevel);
-						Log.Log("index: " + index + "prtAlertDescription: " + tmpPrtAlertDescription);
-						Log.Log("index: " + index + "prtAlertGroup: " + tmpPrtAlertGroup);
-						Log.Log("index: " + index + "prtAlertCode: " + tmpPrtAlertCode);
+						Log.Log("index: " + index + "prtAlertSeverityLevel: " + prtAlertSeverityLevel);
+						Log.Log("index: " + index + "prtAlertTrainingLevel: " + prtAlertTrainingLevel);
+						Log.Log("index: " + index + "prtAlertDescription: " + prtAlertDescription);
+						Log.Log("index: " + index + "prtAlertGroup: " + prtAlertGroup);
+						Log.Log("index: " + index + "prtAlertCode: " + prtAlertCode);
 
-						Log.Log("index: " + index + "canMFPAlertDescription: " + tmpCanMFPAlertDescription);
-						Log.Log("index: " + index + "canMFPAlertCode: " + tmpCanMFPAlertCode);
-						Log.Log("index: " + index + "canMFPStatusCode: " + tmpCanMFPStatusCode);
-						Log.Log("index: " + index + "canMFPAlertSeverityLevel: " + tmpCanMFPAlertSeverityLevel);
-						Log.Log("index: " + index + "canMFPAlertTrainingLevel: " + tmpCanMFPAlertTrainingLevel);
+						Log.Log("index: " + index + "canMFPAlertDescription: " + canMFPAlertDescription);
+						Log.Log("index: " + index + "canMFPAlertCode: " + canMFPAlertCode);
+						Log.Log("index: " + index + "canMFPStatusCode: " + canMFPStatusCode);
+						Log.Log("index: " + index + "canMFPAlertSeverityLevel: " + canMFPAlertSeverityLevel);
+						Log.Log("index: " + index + "canMFPAlertTrainingLevel: " + canMFPAlertTrainingLevel);
 
 						sbyte[] detectErrorState = QueryGetNexBinaryObject(SnmpDefs.kOID_HR_PRINTER_DETECT_ERROR_STATE, "kOID_HR_PRINTER_DETECT_ERROR_STATE");
 
-						if ((detectErrorState[0] & 0x20) == 0x20)
+						if ((detectErrorState[0] & kCANON_TONER_LOW) == kCANON_TONER_LOW)
 						{
 							Log.Log("low Toner byte is set");
 						}
 
-						if ((detectErrorState[0] & 0x10) == 0x10)
+						if ((detectErrorState[0] & kCANON_TONER_OUT) == kCANON_TONER_OUT)
 						{
 							Log.Log("out Toner byte is set");
 						}
 
-						if ((detectErrorState[0] & 0x10) != 0x10 && (detectErrorState[0] & 0x20) != 0x20)
+						if ((detectErrorState[0] & kCANON_TONER_OUT) != kCANON_TONER_OUT && (detectErrorState[0] & kCANON_TONER_LOW) != kCANON_TONER_LOW)
 						{
 							Log.Log("Toner byte is NOT set");
 						}
@@ -585,36 +578,35 @@ namespace MPSBilling
 
 					tmp = tmp.Substring(1, tmp.IndexOf(':') - 1);
 
-					string tmpOid = QueryTableRowObject(tmp, " canon oid: " + tmp);
+					string nextOid = QueryTableRowObject(tmp, " canon oid: " + tmp);
 
 					//--strip the oid and the ':' off the numbering
 
-					tmpOid = tmpOid.Substring(1, tmpOid.IndexOf(':') - 1);
+					nextOid = nextOid.Substring(1, nextOid.IndexOf(':') - 1);
 
 					//--get the next oid.  If it isn't prtAlertTable.prtAlertEntry.prtAlertSeverityLevel
 					//--no more indexes to traverse
-					if (tmpOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
+					if (nextOid.StartsWith(SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY))
 					{
 						traversing = true;
 					}
 
-					if (tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || tmpAlertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
+					if (alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_3) || alertSeverity.Equals(SnmpDefs.kALERT_SEVERITY_4))
 					{
 						//--read the next two instances to get the the group, and code.  This will tell use to process this trap
-						string tmpGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
-						if (tmpGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || tmpGroup.Equals(kCANON_ALERT_GROUP_5))
+						string alertGroup = GetNextValue(SnmpDefs.kOID_PRTALERT_GROUP, index);
+						if (alertGroup.Equals(SnmpDefs.kALERT_TONER_GROUP_11) || alertGroup.Equals(kCANON_ALERT_GROUP_5))
 						{
-							string tmpAlertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
-							int tmpMfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
+							string alertCode = GetNextValue(SnmpDefs.kOID_PRTALERT_CODE, index);
+							int mfpAlertCode = Int32.Parse(GetNextValue(SnmpDefs.kOID_CANON_MFP_ALERT_CODE, index));
 
-							if (isTonerWasteBottleAlert(tmpMfpAlertCode))
+							if (isTonerWasteBottleAlert(mfpAlertCode))
 							{
 								// Stops at the first almost-full or full waste-toner row; later
 								// rows are not read.
-								if (tmpAlertCode.Equals(kCANON_WASTE_TONER_ALMOST_FULL) || tmpAlertCode.Equals(kCANON_WASTE_TONER_FULL))
+								if (alertCode.Equals(kCANON_WASTE_TONER_ALMOST_FULL) || alertCode.Equals(kCANON_WASTE_TONER_FULL))
 								{
-									returnValue = mapTonerWasteBottleAlert(tmpMfpAlertCode);
-									return returnValue;
+									return mapTonerWasteBottleAlert(mfpAlertCode);
 								}
 							}
 						}
@@ -624,22 +616,22 @@ namespace MPSBilling
 					{
 
 						//--get the length of the index
-						int returnedIndexLength = tmp.Length;
+						int returnedOidLength = tmp.Length;
 						//--get the length of the oid
-						int requestIndexLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
+						int columnOidLength = SnmpDefs.kOID_CANON_MFP_ALERT_SEVERITY.Length;
 						//--get the snmp index that was returned from the device
 						try
 						{
-							string tmpIndex = tmp.Substring(requestIndexLength, returnedIndexLength - requestIndexLength);
+							string returnedIndex = tmp.Substring(columnOidLength, returnedOidLength - columnOidLength);
 							//--check the snmp index to see if it is the same that was previously used
 							//--if so, we are alone some break
-							if (tmpIndex.Equals(index))
+							if (returnedIndex.Equals(index))
 							{
 								traversing = false;
 							}
 							else
 							{
-								index = tmpIndex;
+								index = returnedIndex;
 							}
 						}
 						catch (System.ArgumentOutOfRangeException)
@@ -684,15 +676,15 @@ namespace MPSBilling
 		/// Applies a state to every appliance listed under colorIndex. An existing out state is
 		/// never downgraded, and a colour with no bucket list is ignored.
 		/// </summary>
-		protected internal virtual void addCPState(Hashtable trapHash, string colorIndex, string alertCode)
+		protected internal virtual void addCPState(Hashtable trapHash, string colorIndex, string state)
 		{
 
-			ArrayList bucketArray = (ArrayList)trapHash[colorIndex];
+			ArrayList tonerInfos = (ArrayList)trapHash[colorIndex];
 
-			if (bucketArray != null)
+			if (tonerInfos != null)
 			{
 				//--get the countr for bucket arrays
-				int arrayCount = bucketArray.Count;
+				int arrayCount = tonerInfos.Count;
 
 				//--increment the counters for each of the appliances in this bucket
 				for (int i = 0; i < arrayCount; i++)
@@ -701,18 +693,18 @@ namespace MPSBilling
 					// updated.
 					try
 					{
-						TrackedInfo cpState = ((TrackedInfo)bucketArray[i]).getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
+						TrackedInfo cpState = ((TrackedInfo)tonerInfos[i]).getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
 
 						if (cpState == null)
 						{
-							AddTextInfo(((TrackedInfo)bucketArray[i]), ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, alertCode);
+							AddTextInfo(((TrackedInfo)tonerInfos[i]), ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, state);
 						}
 						else
 						{
-							string tmpState = cpState.Value;
-							if (tmpState != null && !tmpState.Equals(SnmpDefs.kALERT_OUT))
+							string currentState = cpState.Value;
+							if (currentState != null && !currentState.Equals(SnmpDefs.kALERT_OUT))
 							{
-								AddTextInfo(((TrackedInfo)bucketArray[i]), ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, alertCode);
+								AddTextInfo(((TrackedInfo)tonerInfos[i]), ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, state);
 							}
 						}
 					}
