@@ -95,31 +95,31 @@ namespace MPSBilling
         /// </summary>
         protected void querySharpColorPageCounts(Pile root)
         {
-            string OID = this.getDynamicOid(
+            string largeOid = this.getDynamicOid(
                 KDeviceDescrMultiFunctionalDevice,
                 KCounterTypeDocument,
                 8255);
 
-            TrackedInfo eleColorLarge = this.CreatePageCounts(
+            TrackedInfo colorCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_PRINT,
                 ApplianceDefs.kATTR_COLOR,
                 ApplianceDefs.kATTR_COLOR_LARGE);
 
-            this.querySharpPageCount(eleColorLarge, OID);
-            root.addElement(eleColorLarge);
+            this.querySharpPageCount(colorCounts, largeOid);
+            root.addElement(colorCounts);
 
-            string OIDSmall = this.getDynamicOid(
+            string smallOid = this.getDynamicOid(
                 KDeviceDescrMultiFunctionalDevice,
                 KCounterTypeDocument,
                 12351);
 
-            eleColorLarge = this.CreatePageCounts(
+            colorCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_PRINT,
                 ApplianceDefs.kATTR_COLOR,
                 ApplianceDefs.kATTR_COLOR_SMALL);
 
-            this.querySharpPageCount(eleColorLarge, OIDSmall);
-            root.addElement(eleColorLarge);
+            this.querySharpPageCount(colorCounts, smallOid);
+            root.addElement(colorCounts);
         }
 
         /// <summary>
@@ -128,49 +128,49 @@ namespace MPSBilling
         /// </summary>
         protected void querySharpBlackPageCounts(Pile root)
         {
-            string OID = this.getDynamicOid(
+            string largeOid = this.getDynamicOid(
                 KDeviceDescrMultiFunctionalDevice,
                 KCounterTypeDocument,
                 8253);
 
-            TrackedInfo eleBlackLarge = this.CreatePageCounts(
+            TrackedInfo blackCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_PRINT,
                 ApplianceDefs.kATTR_MONOCHROME,
                 ApplianceDefs.kATTR_BLACK_LARGE);
 
-            this.querySharpPageCount(eleBlackLarge, OID);
-            root.addElement(eleBlackLarge);
+            this.querySharpPageCount(blackCounts, largeOid);
+            root.addElement(blackCounts);
 
-            string OIDSmall = this.getDynamicOid(
+            string smallOid = this.getDynamicOid(
                 KDeviceDescrMultiFunctionalDevice,
                 KCounterTypeDocument,
                 12349);
 
-            eleBlackLarge = this.CreatePageCounts(
+            blackCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_PRINT,
                 ApplianceDefs.kATTR_MONOCHROME,
                 ApplianceDefs.kATTR_BLACK_SMALL);
 
-            this.querySharpPageCount(eleBlackLarge, OIDSmall);
+            this.querySharpPageCount(blackCounts, smallOid);
 
-            root.addElement(eleBlackLarge);
+            root.addElement(blackCounts);
         }
 
         protected void querySharpCopyTotal(Pile root)
         {
-            string OIDTotal = this.getDynamicOid(
+            string totalOid = this.getDynamicOid(
                 KDeviceDescrCopier,
                 KCounterTypeDocument,
                 60);
 
-            TrackedInfo eleCopyAll = this.CreatePageCounts(
+            TrackedInfo copyCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_COPY,
                 ApplianceDefs.kATTR_ALL,
                 ApplianceDefs.kATTR_TOTAL);
 
             // The total is parsed as int and the mono count as double. A total beyond int range
             // throws OverflowException, which the catch below does not handle.
-            string copyCountString = QueryCounter32Object(OIDTotal, OIDTotal);
+            string copyCountString = QueryCounter32Object(totalOid, totalOid);
             double copyCount;
             
             try
@@ -182,16 +182,16 @@ namespace MPSBilling
                 throw new DeviceQueryGeneralException();
             }
 
-            this.AddTextInfo(eleCopyAll, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, copyCount + "").setAttribute(
+            this.AddTextInfo(copyCounts, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, copyCount + "").setAttribute(
                 ApplianceDefs.kPAGECOUNTSOURCE_ATTRIBUTE, ApplianceDefs.kATTR_PAGECOUNT);
-            root.addElement(eleCopyAll);
+            root.addElement(copyCounts);
 
-            string OIDCopyMono = this.getDynamicOid(
+            string monoOid = this.getDynamicOid(
                 KDeviceDescrCopier,
                 KCounterTypeDocument,
                 61);
 
-            copyCountString = QueryCounter32Object(OIDCopyMono, OIDCopyMono);
+            copyCountString = QueryCounter32Object(monoOid, monoOid);
 
             double copyCountMono;
             try
@@ -208,26 +208,26 @@ namespace MPSBilling
             // 180 colour.
             if (false == copyCount.Equals(copyCountMono))
             {
-                eleCopyAll = this.CreatePageCounts(
+                copyCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_COPY,
                     ApplianceDefs.kATTR_MONOCHROME,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.AddTextInfo(eleCopyAll, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, copyCountMono + "").
+                this.AddTextInfo(copyCounts, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, copyCountMono + "").
                     setAttribute(ApplianceDefs.kPAGECOUNTSOURCE_ATTRIBUTE, ApplianceDefs.kATTR_IMAGECOUNT);
 
-                root.addElement(eleCopyAll);
+                root.addElement(copyCounts);
 
-                eleCopyAll = this.CreatePageCounts(
+                copyCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_COPY,
                     ApplianceDefs.kATTR_COLOR,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.AddTextInfo(eleCopyAll, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, (copyCount - copyCountMono) + "").
+                this.AddTextInfo(copyCounts, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, (copyCount - copyCountMono) + "").
                     setAttribute(ApplianceDefs.kPAGECOUNTSOURCE_ATTRIBUTE, ApplianceDefs.kATTR_PAGECOUNT);
 
                 // The derived colour copy element goes to PageCountsPile, not to root.
-                this.PageCountsPile.addElement(eleCopyAll);
+                this.PageCountsPile.addElement(copyCounts);
             }
         }
 
@@ -326,13 +326,13 @@ namespace MPSBilling
                         // The unit is read from the mono row only and is reused for the colour
                         // element and the combined element.
                         string unit = this.QueryFloatObject(monoArray[index][KPaperSimplexUnit], false, "kPAPER_SIMPLEX_UNIT");
-                        int simplexCount = -1;
+                        int monoCount = -1;
                         int totalSimplexCount = -1;
 
                         try
                         {
                             // Simplex Pages of Mono Paper Sizes
-                            simplexCount =
+                            monoCount =
                                 this.queryPaperSizeCount(
                                     elePageCountsMono,
                                     monoArray[index][KPaperSimplexCount],
@@ -344,9 +344,9 @@ namespace MPSBilling
                             // A negative device count is treated as zero in the combined total,
                             // but the raw value has already been written to the mono element by
                             // queryPaperSizeCount.
-                            if (simplexCount >= 0)
+                            if (monoCount >= 0)
                             {
-                                totalSimplexCount = simplexCount;
+                                totalSimplexCount = monoCount;
                             }
                             else
                             {
@@ -362,12 +362,12 @@ namespace MPSBilling
                             totalSimplexCount = 0;
                         }
 
-                        int simplexCountColor = -1;
+                        int colorCount = -1;
 
                         try
                         {
                             // Simplex Pages of Color Paper Sizes
-                            simplexCountColor =
+                            colorCount =
                                 this.queryPaperSizeCount(
                                     elePageCountsColor,
                                     colorArray[index][KPaperSimplexCount],
@@ -378,9 +378,9 @@ namespace MPSBilling
 
                             // Negative colour counts are left out of the sum. For example, mono 40
                             // and colour -2 give a combined simplex count of 40.
-                            if (simplexCountColor >= 0)
+                            if (colorCount >= 0)
                             {
-                                totalSimplexCount += simplexCountColor;
+                                totalSimplexCount += colorCount;
                             }
 
                             pageCountsAdded = true;
@@ -426,7 +426,7 @@ namespace MPSBilling
                                 try
                                 {
                                     // Duplex Pages of Mono Paper Sizes
-                                    simplexCount =
+                                    monoCount =
                                         this.queryPaperSizeCount(
                                             elePageCountsMono,
                                             monoArray[index][KPaperDuplexCount],
@@ -435,9 +435,9 @@ namespace MPSBilling
                                     this.AddTextInfo(
                                         elePageCountsMono, ApplianceDefs.kDUPLEXUNIT_ELEMENT, duplexUnit);
 
-                                    if (simplexCount >= 0)
+                                    if (monoCount >= 0)
                                     {
-                                        totalDuplexCount = simplexCount;
+                                        totalDuplexCount = monoCount;
                                     }
                                     else
                                     {
@@ -454,7 +454,7 @@ namespace MPSBilling
                                 try
                                 {
                                     // Duplex Pages of Color Paper Sizes
-                                    simplexCountColor =
+                                    colorCount =
                                         this.queryPaperSizeCount(
                                             elePageCountsColor,
                                             colorArray[index][KPaperDuplexCount],
@@ -463,9 +463,9 @@ namespace MPSBilling
                                     this.AddTextInfo(
                                         elePageCountsColor, ApplianceDefs.kDUPLEXUNIT_ELEMENT, duplexUnit);
 
-                                    if (simplexCountColor >= 0)
+                                    if (colorCount >= 0)
                                     {
-                                        totalDuplexCount += simplexCountColor;
+                                        totalDuplexCount += colorCount;
                                     }
 
                                     duplexPageCountsAdded = true;
@@ -600,13 +600,13 @@ namespace MPSBilling
                 if (0 <= level)
                 {
                     // calculate the percentage 
-                    int intMaxCapacity = int.Parse(QueryIntegerObject(maxOidToQuery, maxOidToQuery));
+                    int maxCapacity = int.Parse(QueryIntegerObject(maxOidToQuery, maxOidToQuery));
                     
-                    if (0 < intMaxCapacity)
+                    if (0 < maxCapacity)
                     {
                         // Integer percentage of capacity. For example, level 30 and max 120 give
                         // 25. A max of 0 or less is reported as unknown rather than dividing.
-                        inkPercent = level * 100 / intMaxCapacity;
+                        inkPercent = level * 100 / maxCapacity;
                         if ((100 < inkPercent) || (0 > inkPercent))
                         {
                             // After scaling, -3 can only come from an out-of-range ratio, so in
@@ -803,28 +803,28 @@ namespace MPSBilling
                     Log.Log("   " + description + " -> " + index);
                     countHrDeviceMapEntries++;
                 }
-                catch (DeviceQueryGeneralException dge)
+                catch (DeviceQueryGeneralException e)
                 {
                     Log.Log("Encountered exception." +
-                    (string.IsNullOrEmpty(dge.Message)
+                    (string.IsNullOrEmpty(e.Message)
                         ? ""
-                        : "Message = " + dge.Message));
+                        : "Message = " + e.Message));
                     break;
                 }
-                catch (DeviceQueryUnsupportedOidException ile)
+                catch (DeviceQueryUnsupportedOidException e)
                 {
                     Log.Log("Encountered exception." +
-                    (string.IsNullOrEmpty(ile.Message)
+                    (string.IsNullOrEmpty(e.Message)
                          ? ""
-                         : "Message = " + ile.Message));
+                         : "Message = " + e.Message));
                     break;
                 }
-                catch (Exception ile)
+                catch (Exception e)
                 {
                     Log.Log("Encountered exception." +
-                    (string.IsNullOrEmpty(ile.Message)
+                    (string.IsNullOrEmpty(e.Message)
                          ? ""
-                         : "Message = " + ile.Message));
+                         : "Message = " + e.Message));
                     break;
                 }
             }
@@ -885,7 +885,7 @@ namespace MPSBilling
 
         protected void querySharpFaxTotal(Pile root)
         {
-            TrackedInfo eleFaxAll;
+            TrackedInfo faxCounts;
 
             // fax receive counts
             try
@@ -895,13 +895,13 @@ namespace MPSBilling
                     KCounterTypeDocument,
                     61);
 
-                eleFaxAll = this.CreatePageCounts(
+                faxCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_FAXREC,
                     ApplianceDefs.kATTR_ALL,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.querySharpPageCount(eleFaxAll, OID);
-                root.addElement(eleFaxAll);
+                this.querySharpPageCount(faxCounts, OID);
+                root.addElement(faxCounts);
             }
             catch (Exception e)
             {
@@ -919,13 +919,13 @@ namespace MPSBilling
                     KCounterTypeDocument,
                     51);
 
-                eleFaxAll = this.CreatePageCounts(
+                faxCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_FAXSEND,
                     ApplianceDefs.kATTR_ALL,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.querySharpPageCount(eleFaxAll, OID);
-                root.addElement(eleFaxAll);
+                this.querySharpPageCount(faxCounts, OID);
+                root.addElement(faxCounts);
             }
             catch (Exception e)
             {
@@ -937,7 +937,7 @@ namespace MPSBilling
         }
         protected void querySharpScanTotal(Pile root)
         {
-            TrackedInfo eleScanAll;
+            TrackedInfo scanCounts;
             // scan counts mono
             try
             {
@@ -946,13 +946,13 @@ namespace MPSBilling
                     KCounterTypeDocument,
                     51);
 
-                eleScanAll = this.CreatePageCounts(
+                scanCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_SCAN,
                     ApplianceDefs.kATTR_MONOCHROME,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.querySharpPageCount(eleScanAll, OID);
-                root.addElement(eleScanAll);
+                this.querySharpPageCount(scanCounts, OID);
+                root.addElement(scanCounts);
             }
             catch (Exception e)
             {
@@ -970,13 +970,13 @@ namespace MPSBilling
                     KCounterTypeDocument,
                     53);
 
-                eleScanAll = this.CreatePageCounts(
+                scanCounts = this.CreatePageCounts(
                     ApplianceDefs.kATTR_SCAN,
                     ApplianceDefs.kATTR_COLOR,
                     ApplianceDefs.kATTR_TOTAL);
 
-                this.querySharpPageCount(eleScanAll, OID);
-                root.addElement(eleScanAll);
+                this.querySharpPageCount(scanCounts, OID);
+                root.addElement(scanCounts);
             }
             catch (Exception e)
             {
@@ -1009,13 +1009,13 @@ namespace MPSBilling
                 return; // OID not supported
             }
 
-            eleScanAll = this.CreatePageCounts(
+            scanCounts = this.CreatePageCounts(
                 ApplianceDefs.kATTR_SCAN,
                 ApplianceDefs.kATTR_ALL,
                 ApplianceDefs.kATTR_TOTAL);
 
-            this.AddTextInfo(eleScanAll, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, scanCount);
-            root.addElement(eleScanAll);
+            this.AddTextInfo(scanCounts, ApplianceDefs.kTOTALPAGECOUNT_ELEMENT, scanCount);
+            root.addElement(scanCounts);
         }
     }
 }
