@@ -51,7 +51,7 @@ namespace MPSBilling
 			{
 				PageCountsPile = new Pile();
 				// Counter 60 is used for the combined all-colours print total.
-				System.String devStatus = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 60);
+				System.String totalOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 60);
 				TrackedInfo pageCounts = CreatePageCounts(MPSBilling.Printers.Common.ApplianceDefs.kATTR_PRINT, MPSBilling.Printers.Common.ApplianceDefs.kATTR_ALL, MPSBilling.Printers.Common.ApplianceDefs.kATTR_TOTAL);
 				
 				//-----
@@ -62,19 +62,19 @@ namespace MPSBilling
 				// added to the Pile.
 				AddTextInfo(pageCounts, MPSBilling.Printers.Common.ApplianceDefs.kTOTALDUPLEXCOUNT_ELEMENT, QueryIntegerObject(duplexTotalOid, duplexTotalOid));
 				
-				querySharpPageCount(pageCounts, devStatus);                
+				querySharpPageCount(pageCounts, totalOid);                
 				PageCountsPile.addElement(pageCounts);
 				
 				// Counter 61 feeds the monochrome print total.
-				System.String type = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 61);
+				System.String monoOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 61);
 				pageCounts = CreatePageCounts(MPSBilling.Printers.Common.ApplianceDefs.kATTR_PRINT, MPSBilling.Printers.Common.ApplianceDefs.kATTR_MONOCHROME, MPSBilling.Printers.Common.ApplianceDefs.kATTR_TOTAL);
-				querySharpPageCount(pageCounts, type);
+				querySharpPageCount(pageCounts, monoOid);
 				PageCountsPile.addElement(pageCounts);
 				
 				//-----
-				System.String devStatus3 = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 63);
+				System.String colorOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", SharpTemplate.KCounterTypeDocument, 63);
 				pageCounts = CreatePageCounts(MPSBilling.Printers.Common.ApplianceDefs.kATTR_PRINT, MPSBilling.Printers.Common.ApplianceDefs.kATTR_COLOR, MPSBilling.Printers.Common.ApplianceDefs.kATTR_TOTAL);
-				querySharpPageCount(pageCounts, devStatus3);
+				querySharpPageCount(pageCounts, colorOid);
 				PageCountsPile.addElement(pageCounts);
 				querySharpBlackPageCounts(PageCountsPile);
 				querySharpColorPageCounts(PageCountsPile);
@@ -98,86 +98,86 @@ namespace MPSBilling
 			if (!TonerInfosQueried)
 			{
 				TonerInfoPile = new Pile();
-				TrackedInfo tonerInfo = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK);
-				TrackedInfo tonerInfo1 = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN);
-				TrackedInfo tonerInfo2 = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA);
-				TrackedInfo tonerInfo3 = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW);
+				TrackedInfo blackTonerInfo = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK);
+				TrackedInfo cyanTonerInfo = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN);
+				TrackedInfo magentaTonerInfo = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA);
+				TrackedInfo yellowTonerInfo = CreateTonerInfo(MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW);
 
 				// Each colour gets a flag so only entries whose level was read are added; a failed
 				// colour is logged and skipped.
-				var retVal = false;
+				var blackLevelFound = false;
 				try
 				{
-					queryToner_Ink_Levels(tonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "4", SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + "4"); // Black Toner's index number is 4.
+					queryToner_Ink_Levels(blackTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpBlackToner, SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + kOidSharpBlackToner); // Black Toner's index number is 4.
 					// The flag is set before the model number query, so a level without a model
 					// number still gets reported.
-					retVal = true;
-					QueryConsumableModelNumber(tonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "4", MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "4");
+					blackLevelFound = true;
+					QueryConsumableModelNumber(blackTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpBlackToner, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpBlackToner);
 				}
 
 				catch (NoDataAddedException)
 				{
-					DeviceTemplate.Log.Log("Black toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "4");
+					DeviceTemplate.Log.Log("Black toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpBlackToner);
 				}
 
-				var retVal1 = false;
+				var cyanLevelFound = false;
 				try
 				{
-					queryToner_Ink_Levels(tonerInfo1, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "1", SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + "1"); // Cyan Toner's index number is 1.
-					retVal1 = true;
-					QueryConsumableModelNumber(tonerInfo1, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "1", MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "1");
+					queryToner_Ink_Levels(cyanTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpCyanToner, SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + kOidSharpCyanToner); // Cyan Toner's index number is 1.
+					cyanLevelFound = true;
+					QueryConsumableModelNumber(cyanTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpCyanToner, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpCyanToner);
 				}
 
 				catch (NoDataAddedException)
 				{
-					DeviceTemplate.Log.Log("Cyan toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "1");
+					DeviceTemplate.Log.Log("Cyan toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpCyanToner);
 				}
 
-				var retVal2 = false;
+				var magentaLevelFound = false;
 				try
 				{
-					queryToner_Ink_Levels(tonerInfo2, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "2", SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + "2"); // Magenta Toner's index number is 2.
-					retVal2 = true;
-					QueryConsumableModelNumber(tonerInfo2, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "2", MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "2");
+					queryToner_Ink_Levels(magentaTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpMagentaToner, SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + kOidSharpMagentaToner); // Magenta Toner's index number is 2.
+					magentaLevelFound = true;
+					QueryConsumableModelNumber(magentaTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpMagentaToner, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpMagentaToner);
 				}
 
 				catch (NoDataAddedException)
 				{
-					DeviceTemplate.Log.Log("Magenta toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "2");
+					DeviceTemplate.Log.Log("Magenta toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpMagentaToner);
 				}
 
-				var retVal3 = false;
+				var yellowLevelFound = false;
 				try
 				{
-					queryToner_Ink_Levels(tonerInfo3, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "3", SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + "3"); // Yellow Toner's index number is 3.
-					retVal3 = true;
-					QueryConsumableModelNumber(tonerInfo3, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "3", MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + "3");
+					queryToner_Ink_Levels(yellowTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpYellowToner, SharpTemplate.KOidSharpPrtMarkerSuppliesMaxCapacity + kOidSharpYellowToner); // Yellow Toner's index number is 3.
+					yellowLevelFound = true;
+					QueryConsumableModelNumber(yellowTonerInfo, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpYellowToner, MPSBilling.Printers.Common.ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + kOidSharpYellowToner);
 				}
 
 				catch (NoDataAddedException)
 				{
-					DeviceTemplate.Log.Log("Yellow toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + "3");
+					DeviceTemplate.Log.Log("Yellow toner level not found. OID=" + SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + kOidSharpYellowToner);
 				}
 
 				// Entries are added after all queries, in black, cyan, magenta, yellow order.
-				if (retVal)
+				if (blackLevelFound)
 				{
-					TonerInfoPile.addElement(tonerInfo);
+					TonerInfoPile.addElement(blackTonerInfo);
 				}
 
-				if (retVal1)
+				if (cyanLevelFound)
 				{
-					TonerInfoPile.addElement(tonerInfo1);
+					TonerInfoPile.addElement(cyanTonerInfo);
 				}
 
-				if (retVal2)
+				if (magentaLevelFound)
 				{
-					TonerInfoPile.addElement(tonerInfo2);
+					TonerInfoPile.addElement(magentaTonerInfo);
 				}
 
-				if (retVal3)
+				if (yellowLevelFound)
 				{
-					TonerInfoPile.addElement(tonerInfo3);
+					TonerInfoPile.addElement(yellowTonerInfo);
 				}
 
 				TonerInfosQueried = true;
@@ -211,30 +211,30 @@ namespace MPSBilling
 				{
 					// Stays empty if the index matches no known developer, so the entry gets an
 					// empty name.
-					System.String sColor = "";
+					System.String kitType = "";
 					if (item != null)
 					{
 						if (item.Equals(kOidSharpBlackDeveloper))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK_DEVELOPER;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK_DEVELOPER;
 						}
 						else if (item.Equals(kOidSharpCyanDeveloper))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN_DEVELOPER;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN_DEVELOPER;
 						}
 						else if (item.Equals(kOidSharpMagentaDeveloper))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA_DEVELOPER;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA_DEVELOPER;
 						}
 						else if (item.Equals(kOidSharpYellowDeveloper))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW_DEVELOPER;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW_DEVELOPER;
 						}
 					}
 					
-					TrackedInfo consumableInfo = CreateConsumable(sColor);
+					TrackedInfo consumableInfo = CreateConsumable(kitType);
 					
-					var sModelNumber = QueryAsciiStringObject(SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item);
+					var modelNumber = QueryAsciiStringObject(SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item);
 					
 					// Parse throws on a non-numeric reply; the catch below logs it and skips this
 					// developer.
@@ -268,7 +268,7 @@ namespace MPSBilling
 						}
 					}
 					
-					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, sModelNumber);
+					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, modelNumber);
 					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, strSupplyLevel);
 					
 					// An entry is added only if both queries and the parse succeed; any failure
@@ -300,35 +300,35 @@ namespace MPSBilling
 		{
 			// These are the drum indices 9, 6, 8, 7 (black, cyan, yellow, magenta), matching the
 			// kOidSharp drum constants.
-			System.String[] drums = new System.String[]{"9", "6", "8", "7"};
+			System.String[] drums = new System.String[]{kOidSharpBlackDrum, kOidSharpCyanDrum, kOidSharpYellowDrum, kOidSharpMagentaDrum};
 			foreach (System.String item in drums)
 			{
 				try
 				{
-					System.String sColor = "";
+					System.String kitType = "";
 					if (item != null)
 					{
-						if (item.Equals("9"))
+						if (item.Equals(kOidSharpBlackDrum))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK_DRUM;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_BLACK_DRUM;
 						}
-						else if (item.Equals("6"))
+						else if (item.Equals(kOidSharpCyanDrum))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN_DRUM;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_CYAN_DRUM;
 						}
-						else if (item.Equals("7"))
+						else if (item.Equals(kOidSharpMagentaDrum))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA_DRUM;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_MAGENTA_DRUM;
 						}
-						else if (item.Equals("8"))
+						else if (item.Equals(kOidSharpYellowDrum))
 						{
-							sColor = MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW_DRUM;
+							kitType = MPSBilling.Printers.Common.ApplianceDefs.kATTR_YELLOW_DRUM;
 						}
 					}
 					
-					TrackedInfo consumableInfo = CreateConsumable(sColor);
+					TrackedInfo consumableInfo = CreateConsumable(kitType);
 					
-					var sModelNumber = QueryAsciiStringObject(SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item);
+					var modelNumber = QueryAsciiStringObject(SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item, SharpTemplate.KOidSharpPrtMarkerSuppliesDescrip + item);
 					
 					// A non-numeric reply throws here and the drum is skipped after logging.
 					int itemRemaining = Int32.Parse(QueryIntegerObject(SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + item, SharpTemplate.KOidSharpPrtMarkerSuppliesLevel + item), CultureInfo.InvariantCulture);
@@ -360,7 +360,7 @@ namespace MPSBilling
 						}
 					}
 					
-					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, sModelNumber);
+					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, modelNumber);
 					AddTextInfo(consumableInfo, MPSBilling.Printers.Common.ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, strSupplyLevel);
 					
 					// Added only when every step above succeeds.

@@ -79,35 +79,35 @@ namespace MPSBilling
                 PageCountsPile = new Pile();
 
                 // Total pages
-                string totalOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", 4, 60);
+                string totalOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", KCounterTypeDocument, 60);
 
-                TrackedInfo totalPages = CreatePageCounts(
+                TrackedInfo pageCounts = CreatePageCounts(
                                                 ApplianceDefs.kATTR_PRINT,
                                                 ApplianceDefs.kATTR_ALL,
                                                 ApplianceDefs.kATTR_TOTAL);
                 // The duplex count is attached to the total element before the main total query
                 // runs. A failure there leaves this element out of the pile.
                 string oidDuplex = KOidSharpPageCounterBase + ".1.4.75";
-                AddTextInfo(totalPages, ApplianceDefs.kTOTALDUPLEXCOUNT_ELEMENT, QueryIntegerObject(oidDuplex, oidDuplex));
+                AddTextInfo(pageCounts, ApplianceDefs.kTOTALDUPLEXCOUNT_ELEMENT, QueryIntegerObject(oidDuplex, oidDuplex));
 
-                querySharpPageCount(totalPages, totalOid);
+                querySharpPageCount(pageCounts, totalOid);
 
-                PageCountsPile.addElement(totalPages);
+                PageCountsPile.addElement(pageCounts);
 
 
 
                 // Mono pages
-                string monoOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", 4, 61);
+                string monoOid = getDynamicOid("MULTI-FUNCTIONAL DEVICE", KCounterTypeDocument, 61);
 
                 // The variable is reused for the mono element. The total element was already added
                 // to the pile above, so reusing it does not lose that element.
-                totalPages = CreatePageCounts(
+                pageCounts = CreatePageCounts(
                                                 ApplianceDefs.kATTR_PRINT,
                                                 ApplianceDefs.kATTR_MONOCHROME,
                                                 ApplianceDefs.kATTR_TOTAL);
-                querySharpPageCount(totalPages, monoOid);
+                querySharpPageCount(pageCounts, monoOid);
 
-                PageCountsPile.addElement(totalPages);
+                PageCountsPile.addElement(pageCounts);
 
                 querySharpBlackPageCounts(PageCountsPile);
 
@@ -209,7 +209,7 @@ namespace MPSBilling
 
                     // int.Parse throws on a non-numeric reply. The general catch below logs it,
                     // and this consumable is left out of the pile.
-                    int narrowSupplyLevel = int.Parse(QueryIntegerObject(KOidSharpPrtMarkerSuppliesLevel + consumeIdDeveloper,
+                    int level = int.Parse(QueryIntegerObject(KOidSharpPrtMarkerSuppliesLevel + consumeIdDeveloper,
                                                   KOidSharpPrtMarkerSuppliesLevel + consumeIdDeveloper),
                                     System.Globalization.CultureInfo.InvariantCulture);
 
@@ -217,15 +217,15 @@ namespace MPSBilling
                     // Negative levels are read as status codes: -3 becomes low, -1 becomes
                     // failure, and any other negative value becomes unknown. For example, 45 is
                     // reported as "45" and -3 as low.
-                    if (narrowSupplyLevel >= 0)
+                    if (level >= 0)
                     {
-                        supplyLevel = narrowSupplyLevel.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        supplyLevel = level.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (narrowSupplyLevel == -3)
+                    else if (level == -3)
                     {
                         supplyLevel = Protocols.SnmpDefs.kALERT_LOW;
                     }
-                    else if (narrowSupplyLevel == -1)
+                    else if (level == -1)
                     {
                         supplyLevel = Protocols.SnmpDefs.kALERT_FAILURE;
                     }
@@ -279,20 +279,20 @@ namespace MPSBilling
                     string modelNumber = QueryAsciiStringObject(KOidSharpPrtMarkerSuppliesDescrip + consumeIdDrum,
                                                           KOidSharpPrtMarkerSuppliesDescrip + consumeIdDrum);
 
-                    int narrowSupplyLevel = int.Parse(QueryIntegerObject(KOidSharpPrtMarkerSuppliesLevel + consumeIdDrum,
+                    int level = int.Parse(QueryIntegerObject(KOidSharpPrtMarkerSuppliesLevel + consumeIdDrum,
                                                   KOidSharpPrtMarkerSuppliesLevel + consumeIdDrum),
                                     System.Globalization.CultureInfo.InvariantCulture);
 
                     string supplyLevel;
-                    if (narrowSupplyLevel >= 0)
+                    if (level >= 0)
                     {
-                        supplyLevel = narrowSupplyLevel.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        supplyLevel = level.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (narrowSupplyLevel == -3)
+                    else if (level == -3)
                     {
                         supplyLevel = Protocols.SnmpDefs.kALERT_LOW;
                     }
-                    else if (narrowSupplyLevel == -1)
+                    else if (level == -1)
                     {
                         supplyLevel = Protocols.SnmpDefs.kALERT_FAILURE;
                     }
