@@ -46,17 +46,17 @@ namespace MPSBilling
             TonerInfoPile = new Pile();
 
             TrackedInfo BlackTrackedInfo = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
-            bool isToner_Ink_Levels = false;
-            // Set to empty so a failed level query leaves it non-null; the isToner_Ink_Levels flag
+            bool hasTonerLevel = false;
+            // Set to empty so a failed level query leaves it non-null; the hasTonerLevel flag
             // still keeps it from counting.
-            string runningOut = "";
+            string tonerLevel = "";
             try
             {
                 queryToner_Ink_Levels(BlackTrackedInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
-                isToner_Ink_Levels = true;
+                hasTonerLevel = true;
                 // Null when the level element is missing, which the check below treats as not
                 // reported by level.
-                runningOut = BlackTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
+                tonerLevel = BlackTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
                 QueryConsumableModelNumber(BlackTrackedInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
             }
             catch (NoDataAddedException) { }
@@ -76,7 +76,7 @@ namespace MPSBilling
 
             // A level equal to kCANON_ZERO, compared case-insensitively, is not enough on its own;
             // the element is then kept only if the trap table gave a control panel state.
-            if (isToner_Ink_Levels && runningOut != null && !runningOut.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant())) 
+            if (hasTonerLevel && tonerLevel != null && !tonerLevel.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant())) 
             { TonerInfoPile.addElement(BlackTrackedInfo); }
             else if ((BlackTrackedInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null))
             { TonerInfoPile.addElement(BlackTrackedInfo); }
@@ -93,7 +93,7 @@ namespace MPSBilling
 
             bool isMntcKitFound = false;
 
-            TrackedInfo anElement = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
+            TrackedInfo collectionUnit = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
             // A null or unrecognised result is recorded as OK, so the unit is reported whenever
             // the query returns without throwing.
             try
@@ -106,24 +106,24 @@ namespace MPSBilling
                     // stored as OK.
                     if (queryResult.Equals(SnmpDefs.kALERT_OUT) || queryResult.Equals(SnmpDefs.kALERT_LOW))
                     {
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, queryResult);
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT, queryResult);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, queryResult);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT, queryResult);
                         isMntcKitFound = true;
                     }
                     else
                     {
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
                         isMntcKitFound = true;
                     }
                 }
                 else
                 {
-                    AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
+                    AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
                     isMntcKitFound = true;
                 }
             }
             catch (Exception) { }
-            if (isMntcKitFound) ConsumablesPile.addElement(anElement);
+            if (isMntcKitFound) ConsumablesPile.addElement(collectionUnit);
 
             ConsumablesQueried = true;
 

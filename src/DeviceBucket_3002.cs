@@ -52,47 +52,47 @@ namespace MPSBilling
             TrackedInfo YellowTrackedInfo = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
 
             // Black    
-            bool isToner_Ink_Levels_black = false;
+            bool hasBlackTonerLevel = false;
             // All four start empty so a colour whose query threw is filtered by its flag, not by a
             // null check.
-            string blackRunningOut = ""; string cyanRunningOut = ""; string magentaRunningOut = ""; string yellowRunningOut = "";
+            string blackTonerLevel = ""; string cyanTonerLevel = ""; string magentaTonerLevel = ""; string yellowTonerLevel = "";
             try
             { 
                 queryToner_Ink_Levels(BlackTrackedInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL); 
-                isToner_Ink_Levels_black = true; 
+                hasBlackTonerLevel = true; 
                 // Captured before the trap table step so the zero check uses the level reading,
                 // not later changes.
-                blackRunningOut = BlackTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
+                blackTonerLevel = BlackTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
                 QueryConsumableModelNumber(BlackTrackedInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP1");
             }
             catch (NoDataAddedException) { }
             // Cyan
-            bool isToner_Ink_Levels_cyan = false;
+            bool hasCyanTonerLevel = false;
             try
             { 
                 queryToner_Ink_Levels(CyanTrackedInfo, SnmpDefs.kOID_CYAN_TONER_LEVEL, SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL); 
-                isToner_Ink_Levels_cyan = true;
-                cyanRunningOut = CyanTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
+                hasCyanTonerLevel = true;
+                cyanTonerLevel = CyanTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
                 QueryConsumableModelNumber(CyanTrackedInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP2"); 
             }
             catch (NoDataAddedException) { }
             // Magenta
-            bool isToner_Ink_Levels_magenta = false;
+            bool hasMagentaTonerLevel = false;
             try
             { 
                 queryToner_Ink_Levels(MagentaTrackedInfo, SnmpDefs.kOID_MAGENTA_TONER_LEVEL, SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL); 
-                isToner_Ink_Levels_magenta = true;
-                magentaRunningOut = MagentaTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
+                hasMagentaTonerLevel = true;
+                magentaTonerLevel = MagentaTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
                 QueryConsumableModelNumber(MagentaTrackedInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP3");
             }
             catch (NoDataAddedException) { }
             // Yellow
-            bool isToner_Ink_Levels_yellow = false;
+            bool hasYellowTonerLevel = false;
             try
             { 
                 queryToner_Ink_Levels(YellowTrackedInfo, SnmpDefs.kOID_YELLOW_TONER_LEVEL, SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL); 
-                isToner_Ink_Levels_yellow = true;
-                yellowRunningOut = YellowTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
+                hasYellowTonerLevel = true;
+                yellowTonerLevel = YellowTrackedInfo.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT)?.Value;
                 QueryConsumableModelNumber(YellowTrackedInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4", ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP4");
             }
             catch (NoDataAddedException) { }
@@ -115,19 +115,19 @@ namespace MPSBilling
 
             // Each colour is kept when its level was read and is not kCANON_ZERO, or when a trap
             // state was found; colours with neither are left out.
-            if (isToner_Ink_Levels_black && blackRunningOut != null && !blackRunningOut.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant())) 
+            if (hasBlackTonerLevel && blackTonerLevel != null && !blackTonerLevel.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant())) 
             { TonerInfoPile.addElement(BlackTrackedInfo); }
             else if ((BlackTrackedInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null))
             { TonerInfoPile.addElement(BlackTrackedInfo); }
-            if (isToner_Ink_Levels_cyan && cyanRunningOut != null && !cyanRunningOut.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
+            if (hasCyanTonerLevel && cyanTonerLevel != null && !cyanTonerLevel.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
             { TonerInfoPile.addElement(CyanTrackedInfo); }
             else if ((CyanTrackedInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null))
             { TonerInfoPile.addElement(CyanTrackedInfo); }
-            if (isToner_Ink_Levels_magenta && magentaRunningOut != null && !magentaRunningOut.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
+            if (hasMagentaTonerLevel && magentaTonerLevel != null && !magentaTonerLevel.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
             { TonerInfoPile.addElement(MagentaTrackedInfo); }
             else if ((MagentaTrackedInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null))
             { TonerInfoPile.addElement(MagentaTrackedInfo); }
-            if (isToner_Ink_Levels_yellow && yellowRunningOut != null && !yellowRunningOut.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
+            if (hasYellowTonerLevel && yellowTonerLevel != null && !yellowTonerLevel.ToUpperInvariant().Equals(kCANON_ZERO.ToUpperInvariant()))
             { TonerInfoPile.addElement(YellowTrackedInfo); }
             else if ((YellowTrackedInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null))
             { TonerInfoPile.addElement(YellowTrackedInfo); }
@@ -145,7 +145,7 @@ namespace MPSBilling
             bool isMntcKitFound = false;
 
             // The element is created outside the try so a throw inside it just leaves it unadded.
-            TrackedInfo anElement = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
+            TrackedInfo collectionUnit = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
             try
             {
                 // Waste toner bottle
@@ -155,24 +155,24 @@ namespace MPSBilling
                 {
                     if (queryResult.Equals(SnmpDefs.kALERT_OUT) || queryResult.Equals(SnmpDefs.kALERT_LOW))
                     {
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, queryResult);
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT, queryResult);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, queryResult);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT, queryResult);
                         isMntcKitFound = true;
                     }
                     else
                     {
-                        AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
+                        AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
                         isMntcKitFound = true;
                     }
                 }
                 else
                 {
-                    AddTextInfo(anElement, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
+                    AddTextInfo(collectionUnit, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
                     isMntcKitFound = true;
                 }
             }
             catch (Exception) { }
-            if (isMntcKitFound) ConsumablesPile.addElement(anElement);
+            if (isMntcKitFound) ConsumablesPile.addElement(collectionUnit);
 
             ConsumablesQueried = true;
 

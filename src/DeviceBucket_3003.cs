@@ -25,7 +25,7 @@ namespace MPSBilling
           }
 
 
-          /// <seealso cref="Template.DoPageCountQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoPageCountQueries()"/>
           protected internal override void DoPageCountQueries()
           {
                 // Repeated calls are cheap: once the flag is set, the pile built on the first call
@@ -55,7 +55,7 @@ namespace MPSBilling
           }
 
 
-          /// <seealso cref="Template.DoTonerInfoQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoTonerInfoQueries()"/>
           protected internal override void DoTonerInfoQueries()
           {
                 if ( !TonerInfosQueried )
@@ -119,7 +119,7 @@ namespace MPSBilling
                 }
           }
 
-          /// <seealso cref="Template.DoConsumableQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoConsumableQueries()"/>
           protected internal override void DoConsumableQueries()
           {
                 if ( !ConsumablesQueried )
@@ -178,7 +178,6 @@ namespace MPSBilling
                 }
           }
 
-          // Move SNMP Get OIDs to central repository.
           private void PopulateListWithSnmpTableGetOids()
           {
                 OidsListToQuery.AddRange(RetrieveOids.QueryCanonTrapTableTonerBucket3003Oids);
