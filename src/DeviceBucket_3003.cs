@@ -178,6 +178,7 @@ namespace MPSBilling
                 }
           }
 
+          // Move SNMP Get OIDs to central repository.
           private void PopulateListWithSnmpTableGetOids()
           {
                 OidsListToQuery.AddRange(RetrieveOids.QueryCanonTrapTableTonerBucket3003Oids);

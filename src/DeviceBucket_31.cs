@@ -34,7 +34,7 @@ namespace MPSBilling
           {
           }
 
-          /// <seealso cref="Template.DoPageCountQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoPageCountQueries()"/>
           protected internal override void DoPageCountQueries()
           {
                 if ( !PageCountsQueried )
@@ -50,7 +50,7 @@ namespace MPSBilling
                 }
           }
 
-          /// <seealso cref="Template.DoTonerInfoQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoTonerInfoQueries()"/>
           protected internal override void DoTonerInfoQueries()
           {
                 if ( !TonerInfosQueried )

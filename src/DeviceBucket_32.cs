@@ -29,7 +29,7 @@ namespace MPSBilling
           {
           }
 
-          /// <seealso cref="Template.DoPageCountQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoPageCountQueries()"/>
           protected internal override void DoPageCountQueries()
           {
                 if ( !PageCountsQueried )
@@ -45,7 +45,7 @@ namespace MPSBilling
                 }
           }
 
-          /// <seealso cref="Template.DoTonerInfoQueries()"/>
+          /// <seealso cref="DeviceTemplate.DoTonerInfoQueries()"/>
           protected internal override void DoTonerInfoQueries()
           {
                 if ( !TonerInfosQueried )
