@@ -44,18 +44,18 @@ namespace MPSBilling
 
                 //////////////////////////////////////////////////////////////////
                 // create a totals pagecount for ALL printing
-                TrackedInfo ALL;
-                ALL = CreatePageCounts(
+                TrackedInfo allPageCounts;
+                allPageCounts = CreatePageCounts(
                     ApplianceDefs.kATTR_PRINT,
                     ApplianceDefs.kATTR_ALL,
                     ApplianceDefs.kATTR_TOTAL);
 
                 // disk billing pagecount
-                queryDiskTotalPageCount(ALL);
+                queryDiskTotalPageCount(allPageCounts);
 
                 // The return value is not kept, since this model has no colour count to combine
                 // with; duplex counts are recorded on the ALL record.
-                queryMonoDimplexPageCounts(ALL);
+                queryMonoDimplexPageCounts(allPageCounts);
 
                 // grab paper size pagecounts into the ALL bucket.
                 queryAllPaperSizePageCounts(PageCountsPile, ApplianceDefs.kATTR_ALL, paperSizes, false);
@@ -75,9 +75,9 @@ namespace MPSBilling
 
                 queryInFaxCounts(PageCountsPile);
 
-                // ALL is added after the other counts, so it sits last in the pile, unlike the
+                // allPageCounts is added after the other counts, so it sits last in the pile, unlike the
                 // colour model, which adds its totals first.
-                PageCountsPile.addElement(ALL);
+                PageCountsPile.addElement(allPageCounts);
 
                 PageCountsQueried = true;
             }
