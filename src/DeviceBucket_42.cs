@@ -96,9 +96,9 @@ namespace MPSBilling
                 {
                     // Rethrown as a general error, so no pile is stored and PageCountsQueried
                     // stays false; a later call will run the queries again.
-                    string Error1 = ErrorDefs.BuildErrorStr("4", "2", ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_HARD_DISK_MISSING);
-                    string Error1def = ApplianceDefs.kLOCAL_ERROR_DEF_HARD_DISK_MISSING;
-                    throw new DeviceQueryGeneralException(Error1 + " " + Error1def);
+                    string errorCode = ErrorDefs.BuildErrorStr("4", "2", ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_HARD_DISK_MISSING);
+                    string errorText = ApplianceDefs.kLOCAL_ERROR_DEF_HARD_DISK_MISSING;
+                    throw new DeviceQueryGeneralException(errorCode + " " + errorText);
                 }
 
                 // Kept outside the try, so a fax-count failure is not reported as a missing hard
@@ -148,9 +148,9 @@ namespace MPSBilling
                     // The trap table is keyed by supply index, and each key maps to a list of the
                     // tracked infos for that supply.
                     Hashtable consumeTrackedInfos = Hashtable.Synchronized(new Hashtable());
-                    ArrayList TonerTrackedInfos = ArrayList.Synchronized(new ArrayList(1));
-                    TonerTrackedInfos.Add(blackToner);
-                    consumeTrackedInfos["1"] = TonerTrackedInfos;
+                    ArrayList blackTrackedInfos = ArrayList.Synchronized(new ArrayList(1));
+                    blackTrackedInfos.Add(blackToner);
+                    consumeTrackedInfos["1"] = blackTrackedInfos;
 
                     queryTrapTable_Toner(consumeTrackedInfos, SnmpDefs.kALERT_TONER_LOW_10, SnmpDefs.kALERT_TONER_OUT_11);
                 }
