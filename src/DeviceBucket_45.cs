@@ -117,11 +117,11 @@ namespace MPSBilling
                 {
                     // The trap table query takes a map from supply index to its tracked entries;
                     // index "1" binds the single black entry.
-                    var arrayOne = Hashtable.Synchronized(new Hashtable());
-                    var arrayTwo = ArrayList.Synchronized(new ArrayList(1));
-                    arrayTwo.Add(oneTonerInfo);
-                    arrayOne["1"] = arrayTwo;
-                    queryTrapTable_Toner(arrayOne, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
+                    var consumeTrackedInfos = Hashtable.Synchronized(new Hashtable());
+                    var blackTrackedInfos = ArrayList.Synchronized(new ArrayList(1));
+                    blackTrackedInfos.Add(oneTonerInfo);
+                    consumeTrackedInfos["1"] = blackTrackedInfos;
+                    queryTrapTable_Toner(consumeTrackedInfos, SnmpDefs.kALERT_TONER_LOW_12, SnmpDefs.kALERT_TONER_OUT_13);
                 }
                 catch (NoDataAddedException)
                 {
