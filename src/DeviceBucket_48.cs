@@ -28,7 +28,7 @@ namespace MPSBilling
 		{
 			// Each entry pairs with the paper-size code in its trailing comment; order must stay
 			// the same across the combined, mono and color tables built below.
-			string[] tempString = {ApplianceDefs.kATTR_EXEC_1, // 1
+			string[] paperSizeNames = {ApplianceDefs.kATTR_EXEC_1, // 1
 				                      ApplianceDefs.kATTR_LETTER_2, // 2
 				                      ApplianceDefs.kATTR_LEGAL_3, // 3
 				                      ApplianceDefs.kATTR_85X13_10, // 10
@@ -49,9 +49,9 @@ namespace MPSBilling
 			                      };
 			// The combined table uses 2 as the last argument while the mono and color tables use
 			// 6, so the three are built with different layouts.
-			comboPaperSizes = BuildPaperSizeArray( tempString, CombinedTotalPaperSizeOids, 2);
-			monoPaperSizes = BuildPaperSizeArray( tempString, MonoPaperSizeOids, 6);
-			colorPaperSizes = BuildPaperSizeArray( tempString, ColorPaperSizeOids, 6);
+			comboPaperSizes = BuildPaperSizeArray( paperSizeNames, CombinedTotalPaperSizeOids, 2);
+			monoPaperSizes = BuildPaperSizeArray( paperSizeNames, MonoPaperSizeOids, 6);
+			colorPaperSizes = BuildPaperSizeArray( paperSizeNames, ColorPaperSizeOids, 6);
 
 			// Adds the trap-table toner OIDs to the batch list so they are fetched along with the
 			// rest; the toner query below reads that table.
@@ -225,20 +225,20 @@ namespace MPSBilling
 					// Keys "1" to "4" are the cartridge indexes used in the trap table; each maps
 					// to a one-item list holding that color's TrackedInfo.
 					Hashtable cartridgeMap = Hashtable.Synchronized( new Hashtable());
-					ArrayList cartridgeIndexArray = ArrayList.Synchronized( new ArrayList(1));
-					ArrayList colorantIndexArray = ArrayList.Synchronized( new ArrayList(1));
-					ArrayList miscMapIndexArray1 = ArrayList.Synchronized( new ArrayList(1));
-					ArrayList miscMapIndexArray2 = ArrayList.Synchronized( new ArrayList(1));
+					ArrayList blackList = ArrayList.Synchronized( new ArrayList(1));
+					ArrayList cyanList = ArrayList.Synchronized( new ArrayList(1));
+					ArrayList magentaList = ArrayList.Synchronized( new ArrayList(1));
+					ArrayList yellowList = ArrayList.Synchronized( new ArrayList(1));
 
-					cartridgeIndexArray.Add(black);
-					colorantIndexArray.Add(cyan);
-					miscMapIndexArray1.Add(magenta);
-					miscMapIndexArray2.Add(yellow);
+					blackList.Add(black);
+					cyanList.Add(cyan);
+					magentaList.Add(magenta);
+					yellowList.Add(yellow);
 
-                    cartridgeMap["1"] = cartridgeIndexArray;
-                    cartridgeMap["2"] = colorantIndexArray;
-                    cartridgeMap["3"] = miscMapIndexArray1;
-                    cartridgeMap["4"] = miscMapIndexArray2;
+                    cartridgeMap["1"] = blackList;
+                    cartridgeMap["2"] = cyanList;
+                    cartridgeMap["3"] = magentaList;
+                    cartridgeMap["4"] = yellowList;
 
                     // Reads low-toner and toner-out alerts from the trap table into the mapped
                     // cartridges; this may set the control panel state read further down.
