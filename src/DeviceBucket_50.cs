@@ -43,7 +43,7 @@ namespace MPSBilling {
 		/// </summary>
 		public DeviceBucket_50(NetLibDeviceCredentials credentials, DeviceAddress deviceAddress) : base(credentials, deviceAddress) {
 			// Paper sizes in order from least to greatest, with the exception of plus-value paper sizes, which are handled individually. 
-			string[] sizeIndicesArray = {
+			string[] paperSizeNames = {
 				ApplianceDefs.kATTR_EXEC_1,
 				ApplianceDefs.kATTR_LETTER_2,
 				ApplianceDefs.kATTR_LEGAL_3,
@@ -66,9 +66,9 @@ namespace MPSBilling {
 			// All three arrays share the same ordered size list, so a given index refers to the
 			// same paper size in each. The third argument is 2 for the combined OIDs and 6 for
 			// mono and colour, and it must stay matched to the OID set it is paired with.
-			comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(sizeIndicesArray, CombinedTotalPaperSizeOids, 2);
-			monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(sizeIndicesArray, MonoPaperSizeOids, 6);
-			colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(sizeIndicesArray, ColorPaperSizeOids, 6);
+			comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, CombinedTotalPaperSizeOids, 2);
+			monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
+			colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, ColorPaperSizeOids, 6);
 
 			// Only the toner trap-table OIDs are registered here. Page counts and toner levels in
 			// this bucket are not added to the list of OIDs to query.
