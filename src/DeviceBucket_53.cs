@@ -92,13 +92,13 @@ namespace MPSBilling
             {
                 // TonerInfoPile instance will be kept with reference & used in Device related class files
                 TonerInfoPile = new Pile();
-                TrackedInfo blackPrmntTonerStats =
+                TrackedInfo blackTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_BLACK );
-                TrackedInfo cyanPrmntTonerStats =
+                TrackedInfo cyanTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_CYAN );
-                TrackedInfo magentaPrmntTonerStats =
+                TrackedInfo magentaTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA );
-                TrackedInfo yellowPrmntTonerStats =
+                TrackedInfo yellowTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_YELLOW );
                 // The flag is set only after the query returns, so a NoDataAddedException leaves
                 // it false and the black record is never added.
@@ -108,7 +108,7 @@ namespace MPSBilling
                     // This reads the level and the max level as a pair, which lets the base derive
                     // a level against capacity rather than a raw reading.
                     queryToner_Ink_Levels(
-                        blackPrmntTonerStats,
+                        blackTonerStats,
                         SnmpDefs.kOID_BLACK_TONER_LEVEL,
                         SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL );
                     isBlackTonerInfoAdded = true;
@@ -123,7 +123,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(
-                        cyanPrmntTonerStats,
+                        cyanTonerStats,
                         SnmpDefs.kOID_CYAN_TONER_LEVEL,
                         SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL );
                     isCyanTonerInfoAdded = true;
@@ -136,7 +136,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(
-                        magentaPrmntTonerStats,
+                        magentaTonerStats,
                         SnmpDefs.kOID_MAGENTA_TONER_LEVEL,
                         SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL );
                     isMagentaTonerInfoAdded = true;
@@ -149,7 +149,7 @@ namespace MPSBilling
                 try
                 {
                     queryToner_Ink_Levels(
-                        yellowPrmntTonerStats,
+                        yellowTonerStats,
                         SnmpDefs.kOID_YELLOW_TONER_LEVEL,
                         SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL );
                     isYellowTonerInfoAdded = true;
@@ -162,19 +162,19 @@ namespace MPSBilling
                 // black, cyan, magenta, yellow, whatever fails.
                 if( isBlackTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( blackPrmntTonerStats );
+                    TonerInfoPile.addElement( blackTonerStats );
                 }
                 if( isCyanTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( cyanPrmntTonerStats );
+                    TonerInfoPile.addElement( cyanTonerStats );
                 }
                 if( isMagentaTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( magentaPrmntTonerStats );
+                    TonerInfoPile.addElement( magentaTonerStats );
                 }
                 if( isYellowTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( yellowPrmntTonerStats );
+                    TonerInfoPile.addElement( yellowTonerStats );
                 }
 
                 // Set even when no colour returned data, so an empty pile counts as a finished

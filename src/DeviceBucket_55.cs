@@ -66,15 +66,15 @@ namespace MPSBilling
             {
                 // TonerInfoPile instance will be kept with reference & used in Device related class files
                 TonerInfoPile = new Pile();
-                TrackedInfo blackPrmntTonerStats =
+                TrackedInfo blackTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_BLACK );
-                TrackedInfo colGrpTonerStats =
+                TrackedInfo triTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_TRI );
                 bool isBlackTonerInfoAdded = false;
                 try
                 {/* will check for -2 values also*/
                     // A -2 level is handled by queryInkLevel and not treated as missing data.
-                    queryInkLevel(blackPrmntTonerStats, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL");
+                    queryInkLevel(blackTonerStats, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL");
                     isBlackTonerInfoAdded = true;
                 }
                 catch ( NoDataAddedException )
@@ -86,7 +86,7 @@ namespace MPSBilling
                 bool isTriTonerInfoAdded = false;
                 try
                 {/* will check for -2 values also*/
-                    queryInkLevel(colGrpTonerStats, SnmpDefs.kOID_TRI_TONER_LEVEL, "kOID_TRI_TONER_LEVEL");
+                    queryInkLevel(triTonerStats, SnmpDefs.kOID_TRI_TONER_LEVEL, "kOID_TRI_TONER_LEVEL");
                     isTriTonerInfoAdded = true;
                 }
                 catch ( NoDataAddedException )
@@ -96,11 +96,11 @@ namespace MPSBilling
                 // Black comes before tri-colour in the pile; one with no data is omitted.
                 if( isBlackTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( blackPrmntTonerStats );
+                    TonerInfoPile.addElement( blackTonerStats );
                 }
                 if( isTriTonerInfoAdded )
                 {
-                    TonerInfoPile.addElement( colGrpTonerStats );
+                    TonerInfoPile.addElement( triTonerStats );
                 }
 
                 // Set even when both failed, so the device is not queried again on this instance.

@@ -76,18 +76,18 @@ namespace MPSBilling
             {
                 // TonerInfoPile instance will be kept with reference & used in Device related class files
                 TonerInfoPile = new Pile();
-                TrackedInfo blackPrmntTonerStats =
+                TrackedInfo blackTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_BLACK );
                 bool addedBlackTonerStats = false;
                 try
                 {
                     // If the level throws, the flag stays false and the head status is not read
                     // for this colour.
-                    queryInkLevel(blackPrmntTonerStats, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL");
+                    queryInkLevel(blackTonerStats, SnmpDefs.kOID_BLACK_TONER_LEVEL, "kOID_BLACK_TONER_LEVEL");
                     // Set before the head-status query, so a missing head status still keeps a
                     // colour that has a level.
                     addedBlackTonerStats = true;
-                    queryPrintHeadStatus(blackPrmntTonerStats,
+                    queryPrintHeadStatus(blackTonerStats,
                         SnmpDefs.kOID_BLACK_INK_PRINT_HEAD_STATUS,
                         ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT,
                         "kOID_BLACK_INK_PRINT_HEAD_STATUS");
@@ -100,14 +100,14 @@ namespace MPSBilling
 
                 // Cyan record is created here, after black's block, unlike the other buckets,
                 // which create all records up front.
-                TrackedInfo cyanPrmntTonerStats =
+                TrackedInfo cyanTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_CYAN );
                 bool addedCyanTonerStats = false;
                 try
                 {
-                    queryInkLevel(cyanPrmntTonerStats, SnmpDefs.kOID_CYAN_TONER_LEVEL, "kOID_CYAN_TONER_LEVEL");
+                    queryInkLevel(cyanTonerStats, SnmpDefs.kOID_CYAN_TONER_LEVEL, "kOID_CYAN_TONER_LEVEL");
                     addedCyanTonerStats = true;
-                    queryPrintHeadStatus(cyanPrmntTonerStats,
+                    queryPrintHeadStatus(cyanTonerStats,
                         SnmpDefs.kOID_CYAN_INK_PRINT_HEAD_STATUS,
                         ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT,
                         "kOID_CYAN_INK_PRINT_HEAD_STATUS");
@@ -119,17 +119,17 @@ namespace MPSBilling
 
                 // Magenta follows the same rule: the level is required and the head status is
                 // optional.
-                TrackedInfo magentaPrmntTonerStats =
+                TrackedInfo magentaTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_MAGENTA );
                 bool addedMagentaTonerStats = false;
                 try
                 {
                     queryInkLevel(
-                        magentaPrmntTonerStats,
+                        magentaTonerStats,
                         SnmpDefs.kOID_MAGENTA_TONER_LEVEL,
                         "kOID_MAGENTA_TONER_LEVEL");
                     addedMagentaTonerStats = true;
-                    queryPrintHeadStatus(magentaPrmntTonerStats,
+                    queryPrintHeadStatus(magentaTonerStats,
                         SnmpDefs.kOID_MAGENTA_INK_PRINT_HEAD_STATUS,
                         ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT,
                         "kOID_MAGENTA_INK_PRINT_HEAD_STATUS");
@@ -141,17 +141,17 @@ namespace MPSBilling
 
                 // Yellow follows the same rule: the level is required and the head status is
                 // optional.
-                TrackedInfo yellowPrmntTonerStats =
+                TrackedInfo yellowTonerStats =
                     CreateTonerInfo( ApplianceDefs.kATTR_YELLOW );
                 bool addedYellowTonerStats = false;
                 try
                 {
                     queryInkLevel(
-                        yellowPrmntTonerStats,
+                        yellowTonerStats,
                         SnmpDefs.kOID_YELLOW_TONER_LEVEL,
                         "kOID_YELLOW_TONER_LEVEL");
                     addedYellowTonerStats = true;
-                    queryPrintHeadStatus(yellowPrmntTonerStats,
+                    queryPrintHeadStatus(yellowTonerStats,
                         SnmpDefs.kOID_YELLOW_INK_PRINT_HEAD_STATUS,
                         ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT,
                         "kOID_YELLOW_INK_PRINT_HEAD_STATUS");
@@ -164,19 +164,19 @@ namespace MPSBilling
                 // Pile order stays black, cyan, magenta, yellow whatever the order of failures.
                 if( addedBlackTonerStats )
                 {
-                    TonerInfoPile.addElement( blackPrmntTonerStats );
+                    TonerInfoPile.addElement( blackTonerStats );
                 }
                 if( addedCyanTonerStats )
                 {
-                    TonerInfoPile.addElement( cyanPrmntTonerStats );
+                    TonerInfoPile.addElement( cyanTonerStats );
                 }
                 if( addedMagentaTonerStats )
                 {
-                    TonerInfoPile.addElement( magentaPrmntTonerStats );
+                    TonerInfoPile.addElement( magentaTonerStats );
                 }
                 if( addedYellowTonerStats )
                 {
-                    TonerInfoPile.addElement( yellowPrmntTonerStats );
+                    TonerInfoPile.addElement( yellowTonerStats );
                 }
 
                 // Set even with an empty pile, so a device with no readable levels is not queried
