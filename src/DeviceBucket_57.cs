@@ -169,29 +169,29 @@ namespace MPSBilling
       SByte[][] supplyStatusRecordsValues = new SByte[][] { new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kLOW_MASK }, new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kOUT_MASK }, new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kPASTOUT_MASK } };
       // Both OUT and PASTOUT map to kALERT_OUT, so a past-out cartridge is reported the same as an
       // out one.
-      string[][] TLOPValues = new string[][] { new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT } };
+      string[][] controlPanelStates = new string[][] { new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT } };
       
       // Status bytes are decoded only when authenticateCartridge accepts the block for that
       // element.
       if(authenticateCartridge(blackTonerInfoElement, consumableCurrentStateBlack, consumableCurrentStateBlack.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
       {
         //parse the status values returned and ADD them to the element
-        decodeByteResults_AddTextInfoElement(blackTonerInfoElement, consumableCurrentStateBlack, supplyStatusRecordsValues, TLOPValues);
+        decodeByteResults_AddTextInfoElement(blackTonerInfoElement, consumableCurrentStateBlack, supplyStatusRecordsValues, controlPanelStates);
       }
             if (authenticateCartridge(cyanTonerInfoElement, consumableCurrentStateCyan, consumableCurrentStateCyan.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
             {
               //parse the status values returned and ADD them to the element
-              decodeByteResults_AddTextInfoElement(cyanTonerInfoElement, consumableCurrentStateCyan, supplyStatusRecordsValues, TLOPValues);
+              decodeByteResults_AddTextInfoElement(cyanTonerInfoElement, consumableCurrentStateCyan, supplyStatusRecordsValues, controlPanelStates);
             }
     		if(authenticateCartridge(magentaTonerInfoElement, consumableCurrentStateMagenta, consumableCurrentStateMagenta.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
     		{
 				//parse the status values returned and ADD them to the element
-				decodeByteResults_AddTextInfoElement(magentaTonerInfoElement, consumableCurrentStateMagenta, supplyStatusRecordsValues, TLOPValues);
+				decodeByteResults_AddTextInfoElement(magentaTonerInfoElement, consumableCurrentStateMagenta, supplyStatusRecordsValues, controlPanelStates);
     		}
     		if(authenticateCartridge(yellowTonerInfoElement, consumableCurrentStateYellow, consumableCurrentStateYellow.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
     		{
 				//parse the status values returned and ADD them to the element
-				decodeByteResults_AddTextInfoElement(yellowTonerInfoElement, consumableCurrentStateYellow, supplyStatusRecordsValues, TLOPValues);
+				decodeByteResults_AddTextInfoElement(yellowTonerInfoElement, consumableCurrentStateYellow, supplyStatusRecordsValues, controlPanelStates);
     		}
 		}
 		catch(Exception){}

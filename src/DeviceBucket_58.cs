@@ -103,12 +103,12 @@ namespace MPSBilling
         //The values are grouped and ORd together since the printer has multiple statuses based on the SUPPLY_STATUS_RECORDS setting
         SByte[][] supplyStatusRecordsValues = new SByte[][] { new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kLOW_MASK }, new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kOUT_MASK }, new SByte[] { (sbyte)SnmpDefs.kTWO, SnmpDefs.kPASTOUT_MASK } };
         // OUT and PASTOUT both map to kALERT_OUT.
-        string[][] TLOPValues = new string[][] { new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT } };
+        string[][] controlPanelStates = new string[][] { new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT }, new string[] { ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT } };
              
             if(authenticateCartridge(blackTonerInfoElement, consumableCurrentStateBlack, consumableCurrentStateBlack.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
             {
               //parse the status values returned and ADD them to the element
-              decodeByteResults_AddTextInfoElement(blackTonerInfoElement, consumableCurrentStateBlack, supplyStatusRecordsValues, TLOPValues);
+              decodeByteResults_AddTextInfoElement(blackTonerInfoElement, consumableCurrentStateBlack, supplyStatusRecordsValues, controlPanelStates);
             }
         }
         catch (Exception) { }
