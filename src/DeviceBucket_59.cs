@@ -207,10 +207,10 @@ namespace MPSBilling
 
     private string getControlPanelStateValue(TrackedInfo blackTonerInfoElement)
     {
-      TrackedInfo tmp = blackTonerInfoElement.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
-      if(tmp != null)
+      TrackedInfo controlPanelState = blackTonerInfoElement.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT);
+      if(controlPanelState != null)
       {
-        return tmp._value;
+        return controlPanelState._value;
       }
       else
       {
@@ -220,10 +220,10 @@ namespace MPSBilling
 
     private string getTonerLevelValue(TrackedInfo blackTonerInfoElement)
     {
-      TrackedInfo tmp2 = blackTonerInfoElement.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT);
-      if(tmp2 != null)
+      TrackedInfo tonerLevel = blackTonerInfoElement.getElement(ApplianceDefs.kTONERLEVEL_ELEMENT);
+      if(tonerLevel != null)
       {
-        return tmp2._value;
+        return tonerLevel._value;
       }
       else
       {
