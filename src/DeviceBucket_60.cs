@@ -152,7 +152,7 @@ namespace MPSBilling
                 // The keys "1" to "4" are the colorant keys the alert decoder looks up for black,
                 // cyan, magenta and yellow; each list holds the single record that receives the
                 // alert state.
-                Hashtable colorantInformation = (Hashtable)Hashtable.Synchronized(new Hashtable());
+                Hashtable colorantInformation = Hashtable.Synchronized(new Hashtable());
                 ArrayList blackList = ArrayList.Synchronized(new ArrayList(1));
                 ArrayList cyanList = ArrayList.Synchronized(new ArrayList(1));
                 ArrayList magentaList = ArrayList.Synchronized(new ArrayList(1));
