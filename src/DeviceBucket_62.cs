@@ -26,20 +26,20 @@ namespace MPSBilling
             {
                 PageCountsPile = new Pile();
 
-                TrackedInfo calOne = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
+                TrackedInfo pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
 
                 //cpageCount
-                QueryEnginePageCount(calOne);
+                QueryEnginePageCount(pageCounts);
 
                 // The total counter is added even if QueryEnginePageCount recorded nothing, so the
                 // pile always holds both entries in the order total then colour.
-                PageCountsPile.addElement(calOne);
+                PageCountsPile.addElement(pageCounts);
 
                 //cpageCountColor
-                calOne = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
 
-                queryColorPageCount(calOne);
-                PageCountsPile.addElement(calOne);
+                queryColorPageCount(pageCounts);
+                PageCountsPile.addElement(pageCounts);
                 
                 // Set only after both entries are added; if a query throws, the flag stays false
                 // and the next call rebuilds the pile from scratch.

@@ -26,20 +26,20 @@ namespace MPSBilling
             {
                 PageCountsPile = new Pile();
 
-                TrackedInfo calOne = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
+                TrackedInfo pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
                 
                 //cpageCount
-                QueryEnginePageCount(calOne);
+                QueryEnginePageCount(pageCounts);
 
                 // The total counter is added even if its query recorded nothing, so the first two
                 // entries are always total then colour.
-                PageCountsPile.addElement(calOne);
+                PageCountsPile.addElement(pageCounts);
 
                 //cpageCountColor
-                calOne = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
 
-                queryColorPageCount(calOne);
-                PageCountsPile.addElement(calOne);
+                queryColorPageCount(pageCounts);
+                PageCountsPile.addElement(pageCounts);
 
                 //    Flatbed Scanner
                 queryIntegerObjectAndAddToPile(PageCountsPile,

@@ -46,12 +46,12 @@ namespace MPSBilling
             {
                 PageCountsPile = new Pile();
 
-                TrackedInfo calOne = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
-                QueryEnginePageCount(calOne);
+                TrackedInfo pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
+                QueryEnginePageCount(pageCounts);
                 // Duplex count goes into the same entry as the engine count, so both arrive as one
                 // record.
-                queryDuplexPageCount(calOne);
-                PageCountsPile.addElement(calOne);
+                queryDuplexPageCount(pageCounts);
+                PageCountsPile.addElement(pageCounts);
                 PageCountsQueried = true;
             }
         }
