@@ -97,12 +97,12 @@ namespace MPSBilling
 
 				try
 				{ // toner control panel message relation to CPP
-					sbyte[] output = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
+					sbyte[] stateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
 					sbyte[][] mask = new sbyte[][]
 											{    new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kLOW_MASK},
 												 new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kOUT_MASK}
 											};
-					string[][] svalues = new string[][]
+					string[][] stateTexts = new string[][]
 											{     new string[]{ ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW },
 												  new string[]{ ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT }
 											};
@@ -110,9 +110,9 @@ namespace MPSBilling
 					// Low/out alerts are decoded only when the state bytes pass the cartridge
 					// check. Any failure, including a missing reply, leaves tInfo without the
 					// control-panel element.
-					if (authenticateCartridge(tInfo, output, output.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
+					if (authenticateCartridge(tInfo, stateBytes, stateBytes.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
 					{
-						decodeByteResults_AddTextInfoElement(tInfo, output, mask, svalues);
+						decodeByteResults_AddTextInfoElement(tInfo, stateBytes, mask, stateTexts);
 					}
 				}
 				catch (Exception)
