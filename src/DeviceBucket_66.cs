@@ -384,56 +384,56 @@ namespace MPSBilling
 				}
 				if (stapleSuccessState)
 				{
-					string msg_staplelevel;
-					string altrmsg;
+					string stapleLevelResult;
+					string stapleControlPanelStateResult;
 					// Bit 11 is tested before bit 12, so when both are set the staple is reported
 					// as low rather than empty.
 					if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_LOW;
-						altrmsg = SnmpDefs.kALERT_LOW;
+						stapleLevelResult = SnmpDefs.kALERT_LOW;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
 					else if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_EMPTY;
-						altrmsg = SnmpDefs.kALERT_EMPTY;
+						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
 					}
 					else
 					{
-						msg_staplelevel = SnmpDefs.kALERT_OK;
-						altrmsg = null;
+						stapleLevelResult = SnmpDefs.kALERT_OK;
+						stapleControlPanelStateResult = null;
 					}
-					AddTextInfo(staple, ApplianceDefs.kTONERLEVEL_ELEMENT, msg_staplelevel);
-					if (altrmsg != null)
+					AddTextInfo(staple, ApplianceDefs.kTONERLEVEL_ELEMENT, stapleLevelResult);
+					if (stapleControlPanelStateResult != null)
 					{
-						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, altrmsg);
+						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, stapleControlPanelStateResult);
 					}
 				}
 				// The level path repeats the state decoding but writes to the secondary elements.
 				// This keeps a result from one slot from overwriting the other.
 				if (stapleSuccessLevel)
 				{
-					string msg_staplelevel;
-					string altrmsg;
+					string stapleLevelResult;
+					string stapleControlPanelStateResult;
 					if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_LOW;
-						altrmsg = SnmpDefs.kALERT_LOW;
+						stapleLevelResult = SnmpDefs.kALERT_LOW;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
 					else if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_EMPTY;
-						altrmsg = SnmpDefs.kALERT_EMPTY;
+						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
 					}
 					else
 					{
-						msg_staplelevel = SnmpDefs.kALERT_OK;
-						altrmsg = null;
+						stapleLevelResult = SnmpDefs.kALERT_OK;
+						stapleControlPanelStateResult = null;
 					}
-					AddTextInfo(staple, ApplianceDefs.kTONERLEVELSECONDARY_ELEMENT, msg_staplelevel);
-					if (altrmsg != null)
+					AddTextInfo(staple, ApplianceDefs.kTONERLEVELSECONDARY_ELEMENT, stapleLevelResult);
+					if (stapleControlPanelStateResult != null)
 					{
-						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATESECONDARY_ELEMENT, altrmsg);
+						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATESECONDARY_ELEMENT, stapleControlPanelStateResult);
 					}
 				}
 				// The staple entry is added when either the state or the level was decoded, and it
