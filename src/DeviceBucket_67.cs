@@ -423,28 +423,27 @@ namespace MPSBilling
         /// </summary>
         protected internal string CreateColorString(int colorAsInt)
         {
-            var colorString = new string[2];
+            var colorNames = new string[2];
             // The loop runs over all 32 bit positions. Shifting 1 left past bit 31 gives 0, which
             // ends the loop.
             for (int i = 1; i != 0; i <<= 1)
             {
                 if ((colorAsInt & i) == i)
                 {
-                    int iKey = i;
-                    if (!ColorHash.ContainsKey(iKey))
+                    if (!ColorHash.ContainsKey(i))
                         break;
-                    if (colorString[0] == null)
-                        colorString[0] = (string)ColorHash[iKey];
+                    if (colorNames[0] == null)
+                        colorNames[0] = (string)ColorHash[i];
                     else
-                        colorString[1] = (string)ColorHash[iKey];
+                        colorNames[1] = (string)ColorHash[i];
                 }
             }
-            if (colorString[1] == null)
-                return colorString[0];
-            else if (String.CompareOrdinal(colorString[0], colorString[1]) > 0)
-                return colorString[1] + "And" + colorString[0];
+            if (colorNames[1] == null)
+                return colorNames[0];
+            else if (String.CompareOrdinal(colorNames[0], colorNames[1]) > 0)
+                return colorNames[1] + "And" + colorNames[0];
             else
-                return colorString[0] + "And" + colorString[1];
+                return colorNames[0] + "And" + colorNames[1];
         }
 
         /// <summary>
@@ -453,8 +452,8 @@ namespace MPSBilling
         /// </summary>
         protected internal int QueryRegister(string oid, string debugInfo)
         {
-            sbyte[] ret = QueryBinaryObject(oid, debugInfo);
-            return convertBytesToInt(ret);
+            sbyte[] registerBytes = QueryBinaryObject(oid, debugInfo);
+            return convertBytesToInt(registerBytes);
         }
 
 
