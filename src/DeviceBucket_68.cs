@@ -66,34 +66,34 @@ namespace MPSBilling
             if (!PageCountsQueried)
             {
                 PageCountsPile = new Pile();
-                TrackedInfo monoPageCountsTI;
+                TrackedInfo pageCounts;
                 int monoDimplexValue;
                 int colorDimplexValue;
 
-                monoPageCountsTI = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_MONOCHROME, ApplianceDefs.kATTR_TOTAL);
-                queryDiskTotalPageCount(monoPageCountsTI, SnmpDefs.kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE, "kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE");
-                monoDimplexValue = queryMonoDimplexPageCounts(monoPageCountsTI);
-                PageCountsPile.addElement(monoPageCountsTI);  //mono page counts
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_MONOCHROME, ApplianceDefs.kATTR_TOTAL);
+                queryDiskTotalPageCount(pageCounts, SnmpDefs.kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE, "kOID_USAGE_PRINTER_MONO_TOTAL_CHARGE");
+                monoDimplexValue = queryMonoDimplexPageCounts(pageCounts);
+                PageCountsPile.addElement(pageCounts);  //mono page counts
 
                 // The same variable now holds a new colour entry. The mono entry was already added
                 // to the pile, so reusing the variable does not change it.
-                monoPageCountsTI = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
-                queryDiskTotalPageCount(monoPageCountsTI, SnmpDefs.kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE, "kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE");
-                colorDimplexValue = queryColorDimplexPageCounts(monoPageCountsTI);
-                PageCountsPile.addElement(monoPageCountsTI);  //color page counts
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_COLOR, ApplianceDefs.kATTR_TOTAL);
+                queryDiskTotalPageCount(pageCounts, SnmpDefs.kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE, "kOID_USAGE_PRINTER_COLOR_TOTAL_CHARGE");
+                colorDimplexValue = queryColorDimplexPageCounts(pageCounts);
+                PageCountsPile.addElement(pageCounts);  //color page counts
 
                 // The total entry uses the overload without an explicit OID, unlike the mono and
                 // colour entries above.
-                monoPageCountsTI = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
-                queryDiskTotalPageCount(monoPageCountsTI);
+                pageCounts = CreatePageCounts(ApplianceDefs.kATTR_PRINT, ApplianceDefs.kATTR_ALL, ApplianceDefs.kATTR_TOTAL);
+                queryDiskTotalPageCount(pageCounts);
                 // The combined duplex figures are added only when both the mono and colour duplex
                 // queries returned something other than -1. If either is -1, the total entry keeps
                 // only its disk total count.
                 if ((-1 != monoDimplexValue) && (-1 != colorDimplexValue))
                 {
-                    addTotalDimplexPageCounts(monoPageCountsTI, monoDimplexValue, colorDimplexValue);
+                    addTotalDimplexPageCounts(pageCounts, monoDimplexValue, colorDimplexValue);
                 }
-                PageCountsPile.addElement(monoPageCountsTI);  //total page counts
+                PageCountsPile.addElement(pageCounts);  //total page counts
 
                 // Paper size counts go into the pile after the three totals, so the totals always
                 // come first in the pile.
@@ -227,7 +227,7 @@ namespace MPSBilling
 
                 try
                 {
-                    Hashtable hashOfColorToddsInfoLists = Hashtable.Synchronized(new Hashtable());
+                    Hashtable colorTrackedInfoLists = Hashtable.Synchronized(new Hashtable());
                     ArrayList blackList = ArrayList.Synchronized(new ArrayList(1));
                     ArrayList cyanList = ArrayList.Synchronized(new ArrayList(1));
                     ArrayList magentaList = ArrayList.Synchronized(new ArrayList(1));
@@ -236,10 +236,10 @@ namespace MPSBilling
                     cyanList.Add(ti_cyan);
                     magentaList.Add(ti_magenta);
                     yellowList.Add(ti_yellow);
-                    hashOfColorToddsInfoLists["1"] = blackList;
-                    hashOfColorToddsInfoLists["2"] = cyanList;
-                    hashOfColorToddsInfoLists["3"] = magentaList;
-                    hashOfColorToddsInfoLists["4"] = yellowList;
+                    colorTrackedInfoLists["1"] = blackList;
+                    colorTrackedInfoLists["2"] = cyanList;
+                    colorTrackedInfoLists["3"] = magentaList;
+                    colorTrackedInfoLists["4"] = yellowList;
 
                     try
                     {
@@ -294,24 +294,24 @@ namespace MPSBilling
                 {
                     // Status indexes 12, 13 and 14 are read one by one, each in its own try, so a
                     // missing index does not block the others.
-                    sbyte[] queryStaple__Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "12.0", "kOID_CONSUMABLE_CURRENT_STATE12.0");
-                    stapleLevel = convertBytesToInt(queryStaple__Status);
+                    sbyte[] stapleStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "12.0", "kOID_CONSUMABLE_CURRENT_STATE12.0");
+                    stapleLevel = convertBytesToInt(stapleStatus);
                     haveStapleLevel = true;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    sbyte[] queryStaple__Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "13.0", "kOID_CONSUMABLE_CURRENT_STATE13.0");
-                    stapleControlPanelStateValue = convertBytesToInt(queryStaple__Status);
+                    sbyte[] stapleStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "13.0", "kOID_CONSUMABLE_CURRENT_STATE13.0");
+                    stapleControlPanelStateValue = convertBytesToInt(stapleStatus);
                     haveStapleControlPanelState = true;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    sbyte[] queryStaple__Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "14.0", "kOID_CONSUMABLE_CURRENT_STATE14.0");
-                    stapleOutPriorityValue = convertBytesToInt(queryStaple__Status);
+                    sbyte[] stapleStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "14.0", "kOID_CONSUMABLE_CURRENT_STATE14.0");
+                    stapleOutPriorityValue = convertBytesToInt(stapleStatus);
                     haveStapleOutPriority = true;
                 }
                 catch (Exception) { }
