@@ -48,7 +48,7 @@ namespace MPSBilling
                 {
                     // The order of this table sets the order of entries in the paper-size arrays
                     // built from it. Changing it changes which size each count is reported under.
-                    string[] paperTraySizeOidLut = { Printers.Common.ApplianceDefs.kATTR_EXEC_1,
+                    string[] paperSizeNames = { Printers.Common.ApplianceDefs.kATTR_EXEC_1,
                                                    Printers.Common.ApplianceDefs.kATTR_LETTER_2,
                                                    Printers.Common.ApplianceDefs.kATTR_LEGAL_3,
                                                    Printers.Common.ApplianceDefs.kATTR_85X13_10,
@@ -81,13 +81,13 @@ namespace MPSBilling
                                                   Printers.Common.ApplianceDefs.kATTR_A4_R_282,
                                                   Printers.Common.ApplianceDefs.kATTR_UNKNOWN_32767};
 
-                    // The same tray-size lookup table backs all three arrays. Only the OID set and
+                    // The same paper-size name list backs all three arrays. Only the OID set and
                     // the last argument differ between combined, mono and colour.
-                    _comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperTraySizeOidLut, CombinedTotalPaperSizeOids, 2);
+                    _comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, CombinedTotalPaperSizeOids, 2);
 
-                    _monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperTraySizeOidLut, MonoPaperSizeOids, 6);
+                    _monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
 
-                    _colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperTraySizeOidLut, ColorPaperSizeOids, 6);
+                    _colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, ColorPaperSizeOids, 6);
                 }
             }
         }
@@ -257,13 +257,13 @@ namespace MPSBilling
                             // All four state reads share one catch. If any of them throws, none of
                             // the four cartridges gets its state decoded, including those whose
                             // reads had already succeeded.
-                            sbyte[] arr1 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                            sbyte[] blackState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                                 + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
-                            sbyte[] arr2 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                            sbyte[] cyanState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                               + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
-                            sbyte[] arr3 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                            sbyte[] magentaState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                              + "3.0", "kOID_CONSUMABLE_CURRENT_STATE3.0");
-                            sbyte[] arr4 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                            sbyte[] yellowState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                              + "4.0", "kOID_CONSUMABLE_CURRENT_STATE4.0");
                             // The grid rows and the grid_text rows pair up by position, so they
                             // must be kept the same length and order. The first two rows both
@@ -278,29 +278,29 @@ namespace MPSBilling
                             grid_text[2] = new String[] { Printers.Common.ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, Protocols.SnmpDefs.kALERT_OUT };
 
                             //is black cartridge authenticated?
-                            if (authenticateCartridge(trackedInfoK, arr1, arr1.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
+                            if (authenticateCartridge(trackedInfoK, blackState, blackState.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
                             {      
                                 //for black cartridge
-                                decodeByteResults_AddTextInfoElement(trackedInfoK, arr1, grid, grid_text);
+                                decodeByteResults_AddTextInfoElement(trackedInfoK, blackState, grid, grid_text);
                             }
 
                             //is cyan cartridge authenticated?
-                            if (authenticateCartridge(trackedInfoC, arr2, arr2.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
+                            if (authenticateCartridge(trackedInfoC, cyanState, cyanState.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
                             {
                                 //for cyan cartridge
-                                decodeByteResults_AddTextInfoElement(trackedInfoC, arr2, grid, grid_text);
+                                decodeByteResults_AddTextInfoElement(trackedInfoC, cyanState, grid, grid_text);
                             }
                             //is magenta cartridge authenticated?
-                            if (authenticateCartridge(trackedInfoM, arr3, arr3.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
+                            if (authenticateCartridge(trackedInfoM, magentaState, magentaState.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
                             {
                                 //for magenta cartridge
-                                decodeByteResults_AddTextInfoElement(trackedInfoM, arr3, grid, grid_text);
+                                decodeByteResults_AddTextInfoElement(trackedInfoM, magentaState, grid, grid_text);
                             }
                             //is yellow cartridge authenticated?
-                            if (authenticateCartridge(trackedInfoY, arr4, arr4.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
+                            if (authenticateCartridge(trackedInfoY, yellowState, yellowState.Length, Protocols.SnmpDefs.kZERO, Protocols.SnmpDefs.kTHREE, Protocols.SnmpDefs.kVALID_STATUS_MASK))
                             {
                                 //for yellow cartridge
-                                decodeByteResults_AddTextInfoElement(trackedInfoY, arr4, grid, grid_text);
+                                decodeByteResults_AddTextInfoElement(trackedInfoY, yellowState, grid, grid_text);
                             }
                         }
                         catch (Exception)
@@ -341,11 +341,11 @@ namespace MPSBilling
                 int cartridgeStapleStatus3 = 0;
                 try
                 {
-                    sbyte[] arrc13 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] stapleStatusBytes = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "13.0", "kOID_CONSUMABLE_CURRENT_STATE13.0");
                     // If the read or the conversion throws, the matching valid flag stays false
                     // and that staple slot is skipped below. The 0 default is never reported.
-                    cartridgeStapleStatus1 = convertBytesToInt(arrc13);
+                    cartridgeStapleStatus1 = convertBytesToInt(stapleStatusBytes);
                     cartridgeStapleStatus1valid = true;
                 }
                 catch (Exception)
@@ -354,9 +354,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc14 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] stapleStatusBytes = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "14.0", "kOID_CONSUMABLE_CURRENT_STATE14.0");
-                    cartridgeStapleStatus2 = convertBytesToInt(arrc14);
+                    cartridgeStapleStatus2 = convertBytesToInt(stapleStatusBytes);
                     cartridgeStapleStatus2valid = true;
                 }
                 catch (Exception)
@@ -366,9 +366,9 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] arrc15 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] stapleStatusBytes = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "15.0", "kOID_CONSUMABLE_CURRENT_STATE15.0");
-                    cartridgeStapleStatus3 = convertBytesToInt(arrc15);
+                    cartridgeStapleStatus3 = convertBytesToInt(stapleStatusBytes);
                     cartridgeStapleStatus3valid = true;
                 }
                 catch (Exception)
@@ -506,10 +506,10 @@ namespace MPSBilling
                     // Supply indexes 5 to 12 are used for the drums, transfer, fuser, roller and
                     // document feeder kit, in that order. The same index is used for the
                     // description, level, max capacity and current-state OIDs of each supply.
-                    sbyte[] arrc5 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "5.0", "kOID_CONSUMABLE_CURRENT_STATE5.0");
                     //for consumables    
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc5, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -539,9 +539,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc6 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "6.0", "kOID_CONSUMABLE_CURRENT_STATE6.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc6, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -569,9 +569,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc7 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "7.0", "kOID_CONSUMABLE_CURRENT_STATE7.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc7, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -599,9 +599,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc8 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "8.0", "kOID_CONSUMABLE_CURRENT_STATE8.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc8, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -629,9 +629,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc9 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "9.0", "kOID_CONSUMABLE_CURRENT_STATE9.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc9, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -660,9 +660,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc10 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "10.0", "kOID_CONSUMABLE_CURRENT_STATE10.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc10, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -690,9 +690,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc11 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "11.0", "kOID_CONSUMABLE_CURRENT_STATE11.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc11, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
@@ -720,9 +720,9 @@ namespace MPSBilling
                 }
                 try
                 {
-                    sbyte[] arrc12 = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
+                    sbyte[] consumableState = QueryBinaryObject(Protocols.SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE
                        + "12.0", "kOID_CONSUMABLE_CURRENT_STATE12.0");
-                    decodeByteResults_AddTextInfoElement(activeInfo, arrc12, grid, grid_text);
+                    decodeByteResults_AddTextInfoElement(activeInfo, consumableState, grid, grid_text);
                     consumableFound = true;
                 }
                 catch (Exception)
