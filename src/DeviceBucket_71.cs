@@ -143,8 +143,8 @@ namespace MPSBilling
 				// Check to see if Maint Kit is OUT or LOW
 				try
 				{
-					sbyte[] myBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
-					decodeByteResults_AddTextInfoElement(tiConsumableInfo, myBytes, KEY_BYTES, KEY_VALUES);
+					sbyte[] maintKitStateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
+					decodeByteResults_AddTextInfoElement(tiConsumableInfo, maintKitStateBytes, KEY_BYTES, KEY_VALUES);
 					// A decoded state alone is enough to keep the record, even if the level
 					// queries failed.
 					createdMaintKit = true;
