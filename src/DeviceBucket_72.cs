@@ -49,7 +49,7 @@ namespace MPSBilling
 
 				// Each register is a bitmask with one bit per cartridge slot, bit 0 for slot 1.
 				// They stay 0 when a query fails, which means no slot is flagged.
-				int simRegister = 0;
+				int missingRegister = 0;
 				int outRegister = 0;
 				int lowRegister = 0;
 
@@ -60,15 +60,15 @@ namespace MPSBilling
 					// condition. This saves queries when nothing is wrong.
 					if ((engineStatus2 & SnmpDefs.kINT_BIT_1) == SnmpDefs.kINT_BIT_1)
 					{ // Cartridge missing
-						simRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING, "kOID_CARTRIDGE_MISSING");
+						missingRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING, "kOID_CARTRIDGE_MISSING");
 					}
 					if ((engineStatus2 & SnmpDefs.kINT_BIT_2) == SnmpDefs.kINT_BIT_2)
 					{ // At least one cartridge is of the wrong type
-						simRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT, "kOID_CARTRIDGE_INCORRECT");
+						missingRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT, "kOID_CARTRIDGE_INCORRECT");
 					}
 					if ((engineStatus2 & SnmpDefs.kINT_BIT_3) == SnmpDefs.kINT_BIT_3)
 					{ // At least one cartridge has failed
-						simRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED, "kOID_CARTRIDGE_FAILED");
+						missingRegister |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED, "kOID_CARTRIDGE_FAILED");
 					}
 					if ((engineStatus2 & SnmpDefs.kINT_BIT_0) == SnmpDefs.kINT_BIT_0)
 					{ // Supply Out
@@ -83,18 +83,18 @@ namespace MPSBilling
 
 				// Slot colours are stored by position so the low/out loops can map a bit back to a
 				// colour. Slots that are skipped or fail keep 0.
-				int[] prevColor = new int[kMAX_COLORS];
+				int[] slotColors = new int[kMAX_COLORS];
 
 				for (int i = 1; i <= kMAX_COLORS; i++)
 				{
 					// Slot i uses bit i-1. For example, slot 3 gives 1 << 2 = 4.
 					int colorBit = 1 << (i - 1);
-					if ((colorBit & simRegister) != colorBit)
+					if ((colorBit & missingRegister) != colorBit)
 					{
 						try
 						{
 							int color = queryRegister(SnmpDefs.kOID_PREFIX_AGENT_SUPPLYx + i + SnmpDefs.kOID_POSTFIX_AGENT_SUPPLYx_COLORS, "kOID_PREFIX_AGENT_SUPPLYx" + i + "kOID_POSTFIX_AGENT_SUPPLYx_COLORS");
-							prevColor[i - 1] = color;
+							slotColors[i - 1] = color;
 							string ink = QueryIntegerObject(SnmpDefs.kOID_PREFIX_AGENT_SUPPLYx + i + SnmpDefs.kOID_POSTFIX_AGENT_SUPPLYx_LEVELS, "kOID_PREFIX_AGENT_SUPPLYx" + i + "kOID_POSTFIX_AGENT_SUPPLYx_LEVELS");
 							try
 							{
@@ -182,15 +182,15 @@ namespace MPSBilling
 					}
 				}
 				// The lowRegister != 0 test skips the whole loop when no slot is low.
-				for (int color = 0; lowRegister != 0 && color < kMAX_COLORS; color++)
+				for (int slot = 0; lowRegister != 0 && slot < kMAX_COLORS; slot++)
 				{
-					int colorBit = 1 << color;
+					int colorBit = 1 << slot;
 
-					if ((simRegister & colorBit) != colorBit)
+					if ((missingRegister & colorBit) != colorBit)
 					{ // skip cartridges flagged missing, incorrect or failed, since we can't trust their status codes
 						// This uses the colour read in the first loop. A slot whose query failed
-						// still holds 0 in prevColor, which names no colour, so it is left out.
-						string colorString = (string)_colorHash[prevColor[color]];
+						// still holds 0 in slotColors, which names no colour, so it is left out.
+						string colorString = (string)_colorHash[slotColors[slot]];
 						if (colorString != null && (lowRegister & colorBit) == colorBit)
 						{ // Ink low
 							TrackedInfo tiTonerInfo = null;
@@ -207,12 +207,12 @@ namespace MPSBilling
 						}
 					}
 				}
-				for (int color = 0; outRegister != 0 && color < kMAX_COLORS; color++)
+				for (int slot = 0; outRegister != 0 && slot < kMAX_COLORS; slot++)
 				{
-					int colorBit = 1 << color;
-					if ((simRegister & colorBit) != colorBit)
+					int colorBit = 1 << slot;
+					if ((missingRegister & colorBit) != colorBit)
 					{ // skip cartridges flagged missing, incorrect or failed, since we can't trust their status codes
-						string colorString = (string)_colorHash[prevColor[color]];
+						string colorString = (string)_colorHash[slotColors[slot]];
 						if (colorString != null && (outRegister & colorBit) == colorBit)
 						{ // Ink out
 							TrackedInfo tiTonerInfo = null;
@@ -255,8 +255,7 @@ namespace MPSBilling
 			{
 				if ((colorAsInt & currBit) == currBit)
 				{
-					int ctr = currBit;
-					if (!_colorHash.ContainsKey(ctr))
+					if (!_colorHash.ContainsKey(currBit))
 					{
 						// The first set bit that has no colour stops the scan, and higher bits are
 						// ignored.
@@ -264,13 +263,13 @@ namespace MPSBilling
 					}
 					if (colorList[0] == null)
 					{
-						colorList[0] = (string)_colorHash[ctr];
+						colorList[0] = (string)_colorHash[currBit];
 					}
 					else
 					{
 						// With more than two matching bits, each later match overwrites this slot,
 						// so only the last one is kept.
-						colorList[1] = (string)_colorHash[ctr];
+						colorList[1] = (string)_colorHash[currBit];
 					}
 				}
 			}
@@ -290,8 +289,8 @@ namespace MPSBilling
 		protected internal int queryRegister(string oid, string debugInfo)
 		{
 			// The raw bytes are folded into one int, so each bit can stand for a cartridge slot.
-			sbyte[] myBytes = QueryBinaryObject(oid, debugInfo);
-			return convertBytesToInt(myBytes);
+			sbyte[] registerBytes = QueryBinaryObject(oid, debugInfo);
+			return convertBytesToInt(registerBytes);
 		}
 
 		static DeviceBucket_72()
