@@ -113,26 +113,26 @@ namespace MPSBilling
 					sbyte[] cyan_ink_data = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
 					sbyte[] magenta_ink_data = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "3.0", "kOID_CONSUMABLE_CURRENT_STATE3.0");
 					sbyte[] yellow_ink_data = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "4.0", "kOID_CONSUMABLE_CURRENT_STATE4.0");
-					// Rows of ink_values pair with rows of text_values by index: low maps to the
+					// Rows of stateMasks pair with rows of stateTexts by index: low maps to the
 					// low alert, while both out and past out map to the out alert.
-					sbyte[][] ink_values = new sbyte[][]{new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kLOW_MASK}, new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kOUT_MASK}, new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kPASTOUT_MASK}};
-					string[][] text_values = new string[][]{new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW}, new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT}, new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT}};
+					sbyte[][] stateMasks = new sbyte[][]{new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kLOW_MASK}, new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kOUT_MASK}, new sbyte[]{(sbyte)SnmpDefs.kTWO, SnmpDefs.kPASTOUT_MASK}};
+					string[][] stateTexts = new string[][]{new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW}, new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT}, new string[]{ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT}};
 					// The state bytes are decoded only when this check passes for the cartridge.
 					if (authenticateCartridge(black_tonerTI, black_ink_data, black_ink_data.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
 					{
-						decodeByteResults_AddTextInfoElement(black_tonerTI, black_ink_data, ink_values, text_values);
+						decodeByteResults_AddTextInfoElement(black_tonerTI, black_ink_data, stateMasks, stateTexts);
 					}
 					if (authenticateCartridge(cyan_tonerTI, cyan_ink_data, cyan_ink_data.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
 					{
-						decodeByteResults_AddTextInfoElement(cyan_tonerTI, cyan_ink_data, ink_values, text_values);
+						decodeByteResults_AddTextInfoElement(cyan_tonerTI, cyan_ink_data, stateMasks, stateTexts);
 					}
 					if (authenticateCartridge(magenta_tonerTI, magenta_ink_data, magenta_ink_data.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
 					{
-						decodeByteResults_AddTextInfoElement(magenta_tonerTI, magenta_ink_data, ink_values, text_values);
+						decodeByteResults_AddTextInfoElement(magenta_tonerTI, magenta_ink_data, stateMasks, stateTexts);
 					}
 					if (authenticateCartridge(yellow_tonerTI, yellow_ink_data, yellow_ink_data.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
 					{
-						decodeByteResults_AddTextInfoElement(yellow_tonerTI, yellow_ink_data, ink_values, text_values);
+						decodeByteResults_AddTextInfoElement(yellow_tonerTI, yellow_ink_data, stateMasks, stateTexts);
 					}
 				}
 				catch (System.Exception)
