@@ -332,7 +332,7 @@ namespace MPSBilling
                     // All four state reads sit in one try, so an exception from any read or decode
                     // skips every colour that comes after it in this block. Colours already
                     // decoded keep their state element.
-                    sbyte[] daToner = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE +
+                    sbyte[] daBlack = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE +
                                                      "1.0",
                             "kOID_CONSUMABLE_CURRENT_STATE1.0");
 
@@ -394,13 +394,13 @@ namespace MPSBilling
                     // buffer, checked across indexes kZERO to kTHREE against kVALID_STATUS_MASK. A
                     // cartridge that fails the check gets no control-panel state from this block.
                     if (authenticateCartridge(blackTrackedInfo, 
-                                            daToner, 
-                                            daToner.Length,
+                                            daBlack, 
+                                            daBlack.Length,
                                             SnmpDefs.kZERO, 
                                             SnmpDefs.kTHREE,
                                             SnmpDefs.kVALID_STATUS_MASK))
                     {
-                        decodeByteResults_AddTextInfoElement(blackTrackedInfo, daToner,
+                        decodeByteResults_AddTextInfoElement(blackTrackedInfo, daBlack,
                                                             supplyStates, descrips);
                     }
 
