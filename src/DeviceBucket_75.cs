@@ -38,7 +38,7 @@ namespace MPSBilling
                     // This order is the order of the rows in all three paper-size arrays. The
                     // query code and the prefetch list both read those arrays, so reordering
                     // changes the layout on both sides together.
-                    String[] snmp_ids =
+                    String[] paperSizeNames =
                     {
                         ApplianceDefs.kATTR_EXEC_1, ApplianceDefs.kATTR_LETTER_2, ApplianceDefs.kATTR_LEGAL_3, ApplianceDefs.kATTR_85X13_10,
                         ApplianceDefs.kATTR_55X85_15, ApplianceDefs.kATTR_A6_24, ApplianceDefs.kATTR_A5_25, ApplianceDefs.kATTR_A4_26,
@@ -50,9 +50,9 @@ namespace MPSBilling
 
                     // The combo table takes 2 and the mono and colour tables take 6 in the last
                     // argument. Keep each value paired with its OID set.
-                    _comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(snmp_ids, CombinedTotalPaperSizeOids, 2);
-                    _monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(snmp_ids, MonoPaperSizeOids, 6);
-                    _colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(snmp_ids, ColorPaperSizeOids, 6);
+                    _comboPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, CombinedTotalPaperSizeOids, 2);
+                    _monoPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
+                    _colorPaperSizes = DeviceTemplate.BuildPaperSizeArray(paperSizeNames, ColorPaperSizeOids, 6);
                 }
             }
         }
@@ -399,7 +399,7 @@ namespace MPSBilling
                     // decision.
                     maintenance_kit_installed = false;
 
-                    TrackedInfo colcollectioninfo = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
+                    TrackedInfo collectionUnitInfo = CreateConsumable(ApplianceDefs.kATTR_COLLECTION_UNIT);
                     try
                     {
                         //30.2.1.1.9.5.1 == kOID_CONSUMABLE_CURRENT_STATE = ricoh_message_kit "sentinel/sentinel-collection/sentinel-unit-low/sentinel-unit-info/sentinel-unit-state"
@@ -414,7 +414,7 @@ namespace MPSBilling
                             new string[] { ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT}
                         };
 
-                        decodeByteResults_AddTextInfoElement(colcollectioninfo, results, bitFields, stringResults);
+                        decodeByteResults_AddTextInfoElement(collectionUnitInfo, results, bitFields, stringResults);
 
                         // check maintenance kit state...if cannot find it, or if only present
                         // low or out message
@@ -423,9 +423,9 @@ namespace MPSBilling
                         // low or out warning on front panel, but do not know how to display Collection
                         // Unit low or out Warning on front panel.
 
-                        if (colcollectioninfo.getElement(ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT) == null)
+                        if (collectionUnitInfo.getElement(ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT) == null)
                         {
-                            AddTextInfo(colcollectioninfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
+                            AddTextInfo(collectionUnitInfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, SnmpDefs.kALERT_OK);
                             maintenance_kit_installed = true;
                         }
                         else
@@ -434,19 +434,19 @@ namespace MPSBilling
                             // or low alert string is copied to the maintenance kit element. Any
                             // other text leaves the flag unchanged until the forced assignment
                             // below.
-                            String state = colcollectioninfo.getElement(ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT).Value;
+                            String state = collectionUnitInfo.getElement(ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT).Value;
                             if (state != null)
                             {
                                 if ((String.CompareOrdinal(state, SnmpDefs.kALERT_OUT) == 0) ||
                                    (String.CompareOrdinal(state, SnmpDefs.kALERT_LOW) == 0))
                                 {
-                                    AddTextInfo(colcollectioninfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, state);
+                                    AddTextInfo(collectionUnitInfo, ApplianceDefs.kMAINTENANCE_KIT_ELEMENT, state);
                                     maintenance_kit_installed = true;
                                 }
                             }
                         }
 
-                        QueryConsumableModelNumber(colcollectioninfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "6", ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP6");
+                        QueryConsumableModelNumber(collectionUnitInfo, SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "6", ApplianceDefs.kCONSUMABLE_MODEL_NUMBER_ELEMENT, "kOID_PRTMARKERSUPPLIESDESCRIP6");
                         // Forces the collection unit into the pile whenever the model-number query
                         // returns normally, whatever the state checks above decided. It stays
                         // false only if something earlier in this try throws.
@@ -459,7 +459,7 @@ namespace MPSBilling
                     if (maintenance_kit_installed)
                     {
                         // Add to pile for sending to NDS.
-                        ConsumablesPile.addElement(colcollectioninfo);
+                        ConsumablesPile.addElement(collectionUnitInfo);
                     }
                 }
 
