@@ -97,7 +97,7 @@ namespace MPSBilling
                 TonerInfoPile = new Pile();
 
                 var hash = Hashtable.Synchronized(new Hashtable(6));
-                var nonColorBits = 0;
+                var missingColorBits = 0;
                 var outColorBits = 0;
                 var lowColorBits = 0;
 
@@ -117,21 +117,21 @@ namespace MPSBilling
                     {
                         // Missing, incorrect and failed slots are merged into one mask. Every slot
                         // in it is skipped in the loops below.
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING,
                             "kOID_CARTRIDGE_MISSING");
                     }
 
                     // check Incorrect
                     if ((bits & SnmpDefs.kINT_BIT_2) == SnmpDefs.kINT_BIT_2)
                     {
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT,
                             "kOID_CARTRIDGE_INCORRECT");
                     }
 
                     // check Bad
                     if ((bits & SnmpDefs.kINT_BIT_3) == SnmpDefs.kINT_BIT_3)
                     {
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED,
                             "kOID_CARTRIDGE_FAILED");
                     }
 
@@ -163,7 +163,7 @@ namespace MPSBilling
                     var colorBit = 1 << (i - 1);
                     // A slot flagged missing, incorrect or failed is not queried for color or
                     // level.
-                    if ((colorBit & nonColorBits) != colorBit)
+                    if ((colorBit & missingColorBits) != colorBit)
                     {
                         try
                         {
@@ -242,7 +242,7 @@ namespace MPSBilling
                 {
                     // This loop is 0-based, so 1 << i is the same bit that slot i + 1 used above.
                     var colorBit = 1 << i;
-                    if ((nonColorBits & colorBit) != colorBit)
+                    if ((missingColorBits & colorBit) != colorBit)
                     {
                         // The name comes from the color value read for this slot in the level
                         // loop, not from the slot position. A slot without a name is left out.
@@ -271,7 +271,7 @@ namespace MPSBilling
                     // Same mapping as the low loop. Both loops are skipped entirely when their
                     // mask is 0.
                     var colorBit = 1 << i;
-                    if ((nonColorBits & colorBit) != colorBit)
+                    if ((missingColorBits & colorBit) != colorBit)
                     {
                         var colorStr = (string)_colorHash[colors[i]];
                         if (colorStr != null && (outColorBits & colorBit) == colorBit)
@@ -331,11 +331,10 @@ namespace MPSBilling
             var colors = new string[2];
             // Walks all 32 bits. After 1 << 31 the next shift gives 0 and ends the loop. The first
             // set bit with no color entry stops the walk.
-            for (var tmp = 1; tmp != 0x0; tmp <<= 1)
+            for (var bit = 1; bit != 0x0; bit <<= 1)
             {
-                if ((colorAsInt & tmp) == tmp)
+                if ((colorAsInt & bit) == bit)
                 {
-                    int bit = tmp;
                     if (!_colorHash.ContainsKey(bit))
                     {
                         break;

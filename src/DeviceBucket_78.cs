@@ -99,7 +99,7 @@ namespace MPSBilling
                 TonerInfoPile = new Pile();
 
                 var hash = Hashtable.Synchronized(new Hashtable(6));
-                var nonColorBits = 0;
+                var missingColorBits = 0;
                 var outColorBits = 0;
                 var lowColorBits = 0;
 
@@ -118,21 +118,21 @@ namespace MPSBilling
                     {
                         // Missing, incorrect and failed slots share one mask, and every slot in it
                         // is skipped by the level, low and out loops.
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_MISSING,
                             "kOID_CARTRIDGE_MISSING");
                     }
 
                     // check Incorrect
                     if ((bits & SnmpDefs.kINT_BIT_2) == SnmpDefs.kINT_BIT_2)
                     {
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_INCORRECT,
                             "kOID_CARTRIDGE_INCORRECT");
                     }
 
                     // check Bad
                     if ((bits & SnmpDefs.kINT_BIT_3) == SnmpDefs.kINT_BIT_3)
                     {
-                        nonColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED,
+                        missingColorBits |= queryRegister(SnmpDefs.HP_RESTRICTED + SnmpDefs.kOID_CARTRIDGE_FAILED,
                             "kOID_CARTRIDGE_FAILED");
                     }
 
@@ -160,7 +160,7 @@ namespace MPSBilling
                 for (var i = 1; i <= kMAX_COLORS; ++i)
                 {
                     var colorBit = 1 << (i - 1);
-                    if ((colorBit & nonColorBits) != colorBit)
+                    if ((colorBit & missingColorBits) != colorBit)
                     {
                         try
                         {
@@ -233,7 +233,7 @@ namespace MPSBilling
                 // next, collect the status for the print heads
                 for (var i = 1; i <= kMAX_COLORS; ++i)
                 {
-                    // Print heads are not filtered by nonColorBits, so a head is queried even when
+                    // Print heads are not filtered by missingColorBits, so a head is queried even when
                     // its cartridge slot was flagged.
                     try
                     {
@@ -249,7 +249,7 @@ namespace MPSBilling
                         {
                             continue;
                         }
-                        var head =
+                        var headStatus =
                             QueryIntegerObject(
                                 SnmpDefs.kOID_PREFIX_AGENTx + i + SnmpDefs.kOID_POSTFIX_AGENTx_TEST_STATUS,
                                 "kOID_PREFIX_AGENTx" + i + "kOID_POSTFIX_AGENTx_TEST_STATUS");
@@ -265,7 +265,7 @@ namespace MPSBilling
                             hash[colorStr] = newInfo;
                         }
                         // The test status is stored as returned, without range checks.
-                        AddTextInfo(newInfo, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, head);
+                        AddTextInfo(newInfo, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, headStatus);
                     }
                     catch (DeviceQueryUnsupportedOidException)
                     {
@@ -284,7 +284,7 @@ namespace MPSBilling
                 {
                     // 0-based bit equal to slot i + 1 of the level loop.
                     var colorBit = 1 << i;
-                    if ((nonColorBits & colorBit) != colorBit)
+                    if ((missingColorBits & colorBit) != colorBit)
                     {
                         // Uses the color value stored for this slot by the level loop. A slot
                         // whose value names no color is left out.
@@ -311,7 +311,7 @@ namespace MPSBilling
                 for (var i = 0; outColorBits != 0 && kMAX_COLORS > i; ++i)
                 {
                     var colorBit = 1 << i;
-                    if ((nonColorBits & colorBit) != colorBit)
+                    if ((missingColorBits & colorBit) != colorBit)
                     {
                         var colorStr = (string)_colorHash[colors[i]];
                         if (colorStr != null && (outColorBits & colorBit) == colorBit)
@@ -368,11 +368,10 @@ namespace MPSBilling
             var colors = new string[2];
             // Loops through all 32 bits until the shift overflows to 0. It stops at the first set
             // bit with no color entry.
-            for (var tmp = 1; tmp != 0x0; tmp <<= 1)
+            for (var bit = 1; bit != 0x0; bit <<= 1)
             {
-                if ((colorAsInt & tmp) == tmp)
+                if ((colorAsInt & bit) == bit)
                 {
-                    int bit = tmp;
                     if (!_colorHash.ContainsKey(bit))
                     {
                         break;
