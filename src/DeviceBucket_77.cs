@@ -30,7 +30,7 @@ namespace MPSBilling
             // Each entry's comment gives the size name and dimensions in inches. The array,
             // MonoPaperSizeOids and the value 6 are combined by BuildPaperSizeArray into the
             // per-size OID table.
-            var customOld = new[]
+            var paperSizeNames = new[]
             {
                 ApplianceDefs.kATTR_EXEC_1, // executive/7.25x10.5
                 ApplianceDefs.kATTR_LETTER_2, // letter/8.5x11
@@ -62,7 +62,7 @@ namespace MPSBilling
 
             // Built per instance in the constructor, unlike the static tables of the other
             // buckets.
-            paperSizes = BuildPaperSizeArray(customOld, MonoPaperSizeOids, 6);
+            paperSizes = BuildPaperSizeArray(paperSizeNames, MonoPaperSizeOids, 6);
         }
 
         #endregion
@@ -105,13 +105,13 @@ namespace MPSBilling
                 var newInfo = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
                 // Becomes true as soon as the level query returns, even if the date, model or
                 // serial queries then throw.
-                var aNoExceptionWasThrown = false;
+                var levelsRead = false;
                 try
                 {
                     // Takes the current and maximum level OIDs. If no level could be read it
                     // throws NoDataAddedException, which skips every query after it in this block.
                     queryToner_Ink_Levels(newInfo, SnmpDefs.kOID_BLACK_TONER_LEVEL, SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
-                    aNoExceptionWasThrown = true;
+                    levelsRead = true;
 
                     // The date, model number and serial queries run only after levels succeed. The
                     // first one to throw NoDataAddedException skips the ones after it.
@@ -170,7 +170,7 @@ namespace MPSBilling
 
                 // The black entry is published only if levels were read or a control panel state
                 // was set; otherwise the pile stays empty.
-                if (aNoExceptionWasThrown || newInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
+                if (levelsRead || newInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
                 {
                     TonerInfoPile.addElement(newInfo);
                 }
