@@ -84,10 +84,10 @@ namespace MPSBilling
 
                 // The supply index used below (1 to 4) must match this colour order, both for the
                 // supplies description and for the current-state OIDs.
-                TrackedInfo countInfo = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
-                TrackedInfo countInfo2 = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
-                TrackedInfo countInfo3 = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
-                TrackedInfo countInfo4 = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
+                TrackedInfo blackToner = CreateTonerInfo(ApplianceDefs.kATTR_BLACK);
+                TrackedInfo cyanToner = CreateTonerInfo(ApplianceDefs.kATTR_CYAN);
+                TrackedInfo magentaToner = CreateTonerInfo(ApplianceDefs.kATTR_MAGENTA);
+                TrackedInfo yellowToner = CreateTonerInfo(ApplianceDefs.kATTR_YELLOW);
 
                 // Each flag becomes true only once that colour's level query has succeeded. A
                 // level alone is enough for the record to be kept.
@@ -100,7 +100,7 @@ namespace MPSBilling
                 // already read stays in the record, and the next colour still runs.
                 try
                 {
-                    queryToner_Ink_Levels(countInfo,
+                    queryToner_Ink_Levels(blackToner,
                                           SnmpDefs.kOID_BLACK_TONER_LEVEL,
                                           SnmpDefs.kOID_BLACK_MAX_TONER_LEVEL);
 
@@ -108,17 +108,17 @@ namespace MPSBilling
                     // later throws, the record is still kept.
                     blackOk = true;
 
-                    queryConsumStatManufactDate(countInfo,
+                    queryConsumStatManufactDate(blackToner,
                                                 SnmpDefs.kOID_BLACK_CART_MANUFACTURE_DATE,
                                                 ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT,
                                                 "kOID_BLACK_CART_MANUFACTURE_DATE");
 
-                    QueryConsumableModelNumber(countInfo,
+                    QueryConsumableModelNumber(blackToner,
                         SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "1",
                         ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT,
                         "kOID_PRTMARKERSUPPLIESDESCRIP1");
 
-                    queryConsumStatCartSerialNum(countInfo,
+                    queryConsumStatCartSerialNum(blackToner,
                                                  SnmpDefs.kOID_BLACK_CART_SERIAL_NUMBER,
                                                  ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT,
                                                  "kOID_BLACK_CART_SERIAL_NUMBER");
@@ -127,23 +127,23 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(countInfo2,
+                    queryToner_Ink_Levels(cyanToner,
                                           SnmpDefs.kOID_CYAN_TONER_LEVEL,
                                           SnmpDefs.kOID_CYAN_MAX_TONER_LEVEL);
 
                     cyanOk = true;
 
-                    queryConsumStatManufactDate(countInfo2,
+                    queryConsumStatManufactDate(cyanToner,
                                                 SnmpDefs.kOID_CYAN_CART_MANUFACTURE_DATE,
                                                 ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT,
                                                 "kOID_CYAN_CART_MANUFACTURE_DATE");
 
-                    QueryConsumableModelNumber(countInfo2,
+                    QueryConsumableModelNumber(cyanToner,
                         SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "2",
                         ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT,
                         "kOID_PRTMARKERSUPPLIESDESCRIP2");
 
-                    queryConsumStatCartSerialNum(countInfo2,
+                    queryConsumStatCartSerialNum(cyanToner,
                                                  SnmpDefs.kOID_CYAN_CART_SERIAL_NUMBER,
                                                  ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT,
                                                  "kOID_CYAN_CART_SERIAL_NUMBER");
@@ -152,23 +152,23 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(countInfo3,
+                    queryToner_Ink_Levels(magentaToner,
                                           SnmpDefs.kOID_MAGENTA_TONER_LEVEL,
                                           SnmpDefs.kOID_MAGENTA_MAX_TONER_LEVEL);
 
                     magentaOk = true;
 
-                    queryConsumStatManufactDate(countInfo3,
+                    queryConsumStatManufactDate(magentaToner,
                                                 SnmpDefs.kOID_MAGENTA_CART_MANUFACTURE_DATE,
                                                 ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT,
                                                 "kOID_MAGENTA_CART_MANUFACTURE_DATE");
 
-                    QueryConsumableModelNumber(countInfo3,
+                    QueryConsumableModelNumber(magentaToner,
                         SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "3",
                         ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT,
                         "kOID_PRTMARKERSUPPLIESDESCRIP3");
 
-                    queryConsumStatCartSerialNum(countInfo3,
+                    queryConsumStatCartSerialNum(magentaToner,
                                                  SnmpDefs.kOID_MAGENTA_CART_SERIAL_NUMBER,
                                                  ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT,
                                                  "kOID_MAGENTA_CART_SERIAL_NUMBER");
@@ -177,23 +177,23 @@ namespace MPSBilling
 
                 try
                 {
-                    queryToner_Ink_Levels(countInfo4,
+                    queryToner_Ink_Levels(yellowToner,
                                           SnmpDefs.kOID_YELLOW_TONER_LEVEL,
                                           SnmpDefs.kOID_YELLOW_MAX_TONER_LEVEL);
 
                     yellowOk = true;
 
-                    queryConsumStatManufactDate(countInfo4,
+                    queryConsumStatManufactDate(yellowToner,
                                                 SnmpDefs.kOID_YELLOW_CART_MANUFACTURE_DATE,
                                                 ApplianceDefs.kCARTRIDGE_MANUFACTURE_DATE_ELEMENT,
                                                 "kOID_YELLOW_CART_MANUFACTURE_DATE");
 
-                    QueryConsumableModelNumber(countInfo4,
+                    QueryConsumableModelNumber(yellowToner,
                         SnmpDefs.kOID_PRTMARKERSUPPLIESDESCRIP + "4",
                         ApplianceDefs.kCARTRIDGE_MODEL_NUMBER_ELEMENT,
                         "kOID_PRTMARKERSUPPLIESDESCRIP4");
 
-                    queryConsumStatCartSerialNum(countInfo4,
+                    queryConsumStatCartSerialNum(yellowToner,
                                                  SnmpDefs.kOID_YELLOW_CART_SERIAL_NUMBER,
                                                  ApplianceDefs.kCARTRIDGE_SERIAL_NUMBER_ELEMENT,
                                                  "kOID_YELLOW_CART_SERIAL_NUMBER");
@@ -234,53 +234,53 @@ namespace MPSBilling
                     // State bits are decoded only when authenticateCartridge accepts the buffer,
                     // using offsets zero to three and the valid-status mask. If it is rejected, no
                     // panel state is added for this colour.
-                    if (authenticateCartridge(countInfo,
+                    if (authenticateCartridge(blackToner,
                                               blackCurrState,
                                               blackCurrState.Length,
                                               SnmpDefs.kZERO,
                                               SnmpDefs.kTHREE,
                                               SnmpDefs.kVALID_STATUS_MASK))
                     {
-                        decodeByteResults_AddTextInfoElement(countInfo,
+                        decodeByteResults_AddTextInfoElement(blackToner,
                                                              blackCurrState,
                                                              mask,
                                                              sValue);
                     }
 
-                    if (authenticateCartridge(countInfo2,
+                    if (authenticateCartridge(cyanToner,
                                               cyanCurrState,
                                               cyanCurrState.Length,
                                               SnmpDefs.kZERO,
                                               SnmpDefs.kTHREE,
                                               SnmpDefs.kVALID_STATUS_MASK))
                     {
-                        decodeByteResults_AddTextInfoElement(countInfo2,
+                        decodeByteResults_AddTextInfoElement(cyanToner,
                                                              cyanCurrState,
                                                              mask,
                                                              sValue);
                     }
 
-                    if (authenticateCartridge(countInfo3,
+                    if (authenticateCartridge(magentaToner,
                                               magentaCurrState,
                                               magentaCurrState.Length,
                                               SnmpDefs.kZERO,
                                               SnmpDefs.kTHREE,
                                               SnmpDefs.kVALID_STATUS_MASK))
                     {
-                        decodeByteResults_AddTextInfoElement(countInfo3,
+                        decodeByteResults_AddTextInfoElement(magentaToner,
                                                              magentaCurrState,
                                                              mask,
                                                              sValue);
                     }
 
-                    if (authenticateCartridge(countInfo4,
+                    if (authenticateCartridge(yellowToner,
                                               yellowCurrState,
                                               yellowCurrState.Length,
                                               SnmpDefs.kZERO,
                                               SnmpDefs.kTHREE,
                                               SnmpDefs.kVALID_STATUS_MASK))
                     {
-                        decodeByteResults_AddTextInfoElement(countInfo4,
+                        decodeByteResults_AddTextInfoElement(yellowToner,
                                                              yellowCurrState,
                                                              mask,
                                                              sValue);
@@ -292,38 +292,38 @@ namespace MPSBilling
                 // added. A cartridge that reports only low or out still gets billed.
                 if (blackOk)
                 {
-                    TonerInfoPile.addElement(countInfo);
+                    TonerInfoPile.addElement(blackToner);
                 }
-                else if (countInfo.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
+                else if (blackToner.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
                 {
-                    TonerInfoPile.addElement(countInfo);
+                    TonerInfoPile.addElement(blackToner);
                 }
 
                 if (cyanOk)
                 {
-                    TonerInfoPile.addElement(countInfo2);
+                    TonerInfoPile.addElement(cyanToner);
                 }
-                else if (countInfo2.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
+                else if (cyanToner.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
                 {
-                    TonerInfoPile.addElement(countInfo2);
+                    TonerInfoPile.addElement(cyanToner);
                 }
 
                 if (magentaOk)
                 {
-                    TonerInfoPile.addElement(countInfo3);
+                    TonerInfoPile.addElement(magentaToner);
                 }
-                else if (countInfo3.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
+                else if (magentaToner.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
                 {
-                    TonerInfoPile.addElement(countInfo3);
+                    TonerInfoPile.addElement(magentaToner);
                 }
 
                 if (yellowOk)
                 {
-                    TonerInfoPile.addElement(countInfo4);
+                    TonerInfoPile.addElement(yellowToner);
                 }
-                else if (countInfo4.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
+                else if (yellowToner.getElement(ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT) != null)
                 {
-                    TonerInfoPile.addElement(countInfo4);
+                    TonerInfoPile.addElement(yellowToner);
                 }
 
                 // Toner records are in the pile by this point. Records that have neither a level
