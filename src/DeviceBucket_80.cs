@@ -113,26 +113,26 @@ namespace MPSBilling
 				PageCountsPile.addElement( colorPageCount );
 
 				// Handle simplex/duplex counts
-				TrackedInfo ti3 =
+				TrackedInfo totalPageCount =
 					CreatePageCounts( ApplianceDefs.kATTR_PRINT,
 									  ApplianceDefs.kATTR_ALL,
 									  ApplianceDefs.kATTR_TOTAL );
 
 				// This overload takes no OID and fills the all-pages total; the simplex and duplex
 				// counts are then added to the same tracked info.
-				queryDiskTotalPageCount( ti3 );
+				queryDiskTotalPageCount( totalPageCount );
 
-				queryIntegerObjectAndAddToTrackedInfo( ti3,
+				queryIntegerObjectAndAddToTrackedInfo( totalPageCount,
 													   ApplianceDefs.kTOTALSIMPLEXCOUNT_ELEMENT,
 													   SnmpDefs.kOID_PRINTED_MEDIA_COMBINED_SIMPLEX_TOTAL,
 													   "kOID_PRINTED_MEDIA_COMBINED_SIMPLEX_TOTAL" );
 
-				queryIntegerObjectAndAddToTrackedInfo( ti3,
+				queryIntegerObjectAndAddToTrackedInfo( totalPageCount,
 													   ApplianceDefs.kTOTALDUPLEXCOUNT_ELEMENT,
 													   SnmpDefs.kOID_PRINTED_MEDIA_COMBINED_DUPLEX_TOTAL,
 													   "kOID_PRINTED_MEDIA_COMBINED_DUPLEX_TOTAL" );
 
-				PageCountsPile.addElement( ti3 );
+				PageCountsPile.addElement( totalPageCount );
 				// Per-size counts are appended after the three totals, so the totals always come
 				// first in the pile.
 				queryPaperSizeComboPageCounts( PageCountsPile,  _combinedPaperSizes );
@@ -527,9 +527,9 @@ namespace MPSBilling
                 try
                 {
                     // Get fuser kit state
-                    sbyte[] transferKitStateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "6.0",
+                    sbyte[] fuserStateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "6.0",
                         "kOID_CONSUMABLE_CURRENT_STATE6.0");
-                    decodeByteResults_AddTextInfoElement(consumableInfo, transferKitStateBytes, bits, bitValues);
+                    decodeByteResults_AddTextInfoElement(consumableInfo, fuserStateBytes, bits, bitValues);
 
                     if ( consumableInfo.getElement( ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT ) != null )
                         successfullyQueriedConsumableLevel = true;
@@ -547,9 +547,9 @@ namespace MPSBilling
                 try
                 {
                     // Get collection unit state
-                    sbyte[] imageDrumKitStateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "7.0",
+                    sbyte[] collectionUnitStateBytes = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "7.0",
                         "kOID_CONSUMABLE_CURRENT_STATE7.0");
-                    decodeByteResults_AddTextInfoElement( consumableInfo,imageDrumKitStateBytes,bits,bitValues );
+                    decodeByteResults_AddTextInfoElement( consumableInfo,collectionUnitStateBytes,bits,bitValues );
 
                     // With no low or out state decoded, the unit is reported as OK.
                     if ( consumableInfo.getElement( ApplianceDefs.kMAINTENANCEKIT_CONTROLPANELSTATE_ELEMENT ) == null )
