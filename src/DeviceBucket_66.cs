@@ -195,8 +195,8 @@ namespace MPSBilling
 				catch (NoDataAddedException) { }
 				bool stapleSuccessLevel = false;
 				bool stapleSuccessState = false;
-				int stapleStateByteArrayValue = 0;
-				int stapleStateMaskArrayValue = 0;
+				int stapleStateValue = 0;
+				int stapleLevelValue = 0;
 				// One try covers all five status reads and decodes. Any exception here drops the
 				// alerts for every cartridge not yet decoded, while the levels already read are
 				// kept.
@@ -275,7 +275,7 @@ namespace MPSBilling
 						{
 							if (stapleCartridgeInfoStatus != null)
 							{
-								stapleStateByteArrayValue = convertBytesToInt(stapleCartridgeInfoStatus);
+								stapleStateValue = convertBytesToInt(stapleCartridgeInfoStatus);
 								stapleSuccessState = true;
 							}
 						}
@@ -313,7 +313,7 @@ namespace MPSBilling
 						{
 							if(stapleCartridgeInfoStatus != null)
 							{
-								stapleStateMaskArrayValue = convertBytesToInt(stapleCartridgeInfoStatus);
+								stapleLevelValue = convertBytesToInt(stapleCartridgeInfoStatus);
 								stapleSuccessLevel = true;
 							}
 						}
@@ -340,7 +340,7 @@ namespace MPSBilling
 						// Slots 8 and 9 are read whatever slots 6 and 7 held. When they answer,
 						// they overwrite the staple state and level taken from slots 6 and 7.
 						sbyte[] stapleCartridgeInfoStatusState = this.QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "8.0", "kOID_CONSUMABLE_CURRENT_STATE8.0");
-						stapleStateByteArrayValue = convertBytesToInt(stapleCartridgeInfoStatusState);
+						stapleStateValue = convertBytesToInt(stapleCartridgeInfoStatusState);
 						stapleSuccessState = true;
 					}
 					catch (Exception)
@@ -349,7 +349,7 @@ namespace MPSBilling
 					try
 					{
 						sbyte[] stapleCartridgeInfoStatusLevel = this.QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "9.0", "kOID_CONSUMABLE_CURRENT_STATE9.0");
-						stapleStateMaskArrayValue = convertBytesToInt(stapleCartridgeInfoStatusLevel);
+						stapleLevelValue = convertBytesToInt(stapleCartridgeInfoStatusLevel);
 						stapleSuccessLevel = true;
 					}
 					catch (Exception)
@@ -388,12 +388,12 @@ namespace MPSBilling
 					string stapleControlPanelStateResult;
 					// Bit 11 is tested before bit 12, so when both are set the staple is reported
 					// as low rather than empty.
-					if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
+					if ( (stapleStateValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
 						stapleLevelResult = SnmpDefs.kALERT_LOW;
 						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
-					else if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
+					else if ( (stapleStateValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
 						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
 						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
@@ -415,12 +415,12 @@ namespace MPSBilling
 				{
 					string stapleLevelResult;
 					string stapleControlPanelStateResult;
-					if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
+					if ( (stapleLevelValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
 						stapleLevelResult = SnmpDefs.kALERT_LOW;
 						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
-					else if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
+					else if ( (stapleLevelValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
 						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
 						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
