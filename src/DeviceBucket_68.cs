@@ -245,10 +245,10 @@ namespace MPSBilling
                     {
                         // The four status reads run before any decode, so one failed read throws
                         // out of this block and no colour gets a decoded status.
-                        sbyte[] queryBlackCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
-                        sbyte[] queryCyanCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
-                        sbyte[] queryMagCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "3.0", "kOID_CONSUMABLE_CURRENT_STATE3.0");
-                        sbyte[] queryYellowCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "4.0", "kOID_CONSUMABLE_CURRENT_STATE4.0");
+                        sbyte[] blackStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "1.0", "kOID_CONSUMABLE_CURRENT_STATE1.0");
+                        sbyte[] cyanStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "2.0", "kOID_CONSUMABLE_CURRENT_STATE2.0");
+                        sbyte[] magentaStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "3.0", "kOID_CONSUMABLE_CURRENT_STATE3.0");
+                        sbyte[] yellowStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "4.0", "kOID_CONSUMABLE_CURRENT_STATE4.0");
                         // Each mask row pairs a byte position with a bit mask, and row n of
                         // preconfiguredInfo gives the element and alert text stored when row n
                         // matches. The two arrays must keep the same length and order.
@@ -263,21 +263,21 @@ namespace MPSBilling
                         // Only a status that passes the cartridge check with these arguments is
                         // decoded into control panel alerts. The length argument comes from the
                         // array just read.
-                        if (authenticateCartridge(ti_black, queryBlackCC_Status, queryBlackCC_Status.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
+                        if (authenticateCartridge(ti_black, blackStatus, blackStatus.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
                         {
-                            decodeByteResults_AddTextInfoElement(ti_black, queryBlackCC_Status, preconfiguredMask, preconfiguredInfo);
+                            decodeByteResults_AddTextInfoElement(ti_black, blackStatus, preconfiguredMask, preconfiguredInfo);
                         }
-                        if (authenticateCartridge(ti_cyan, queryCyanCC_Status, queryCyanCC_Status.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
+                        if (authenticateCartridge(ti_cyan, cyanStatus, cyanStatus.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
                         {
-                            decodeByteResults_AddTextInfoElement(ti_cyan, queryCyanCC_Status, preconfiguredMask, preconfiguredInfo);
+                            decodeByteResults_AddTextInfoElement(ti_cyan, cyanStatus, preconfiguredMask, preconfiguredInfo);
                         }
-                        if (authenticateCartridge(ti_magenta, queryMagCC_Status, queryMagCC_Status.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
+                        if (authenticateCartridge(ti_magenta, magentaStatus, magentaStatus.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
                         {
-                            decodeByteResults_AddTextInfoElement(ti_magenta, queryMagCC_Status, preconfiguredMask, preconfiguredInfo);
+                            decodeByteResults_AddTextInfoElement(ti_magenta, magentaStatus, preconfiguredMask, preconfiguredInfo);
                         }
-                        if (authenticateCartridge(ti_yellow, queryYellowCC_Status, queryYellowCC_Status.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
+                        if (authenticateCartridge(ti_yellow, yellowStatus, yellowStatus.Length, SnmpDefs.kZERO, SnmpDefs.kTHREE, SnmpDefs.kVALID_STATUS_MASK))
                         {
-                            decodeByteResults_AddTextInfoElement(ti_yellow, queryYellowCC_Status, preconfiguredMask, preconfiguredInfo);
+                            decodeByteResults_AddTextInfoElement(ti_yellow, yellowStatus, preconfiguredMask, preconfiguredInfo);
                         }
                     }
                     catch (Exception) { }
@@ -476,8 +476,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryBlackDrumCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "5.0", "kOID_CONSUMABLE_CURRENT_STATE5.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryBlackDrumCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] blackDrumStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "5.0", "kOID_CONSUMABLE_CURRENT_STATE5.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, blackDrumStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -506,8 +506,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryCyanDrumCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "6.0", "kOID_CONSUMABLE_CURRENT_STATE6.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryCyanDrumCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] cyanDrumStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "6.0", "kOID_CONSUMABLE_CURRENT_STATE6.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, cyanDrumStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -536,8 +536,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryMagentaDrumCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "7.0", "kOID_CONSUMABLE_CURRENT_STATE7.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryMagentaDrumCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] magentaDrumStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "7.0", "kOID_CONSUMABLE_CURRENT_STATE7.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, magentaDrumStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -566,8 +566,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryYellowDrumCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "8.0", "kOID_CONSUMABLE_CURRENT_STATE8.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryYellowDrumCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] yellowDrumStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "8.0", "kOID_CONSUMABLE_CURRENT_STATE8.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, yellowDrumStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -596,8 +596,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryTransfLoopCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "9.0", "kOID_CONSUMABLE_CURRENT_STATE9.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryTransfLoopCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] transferStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "9.0", "kOID_CONSUMABLE_CURRENT_STATE9.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, transferStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -626,8 +626,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryFuserCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "10.0", "kOID_CONSUMABLE_CURRENT_STATE10.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryFuserCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] fuserStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "10.0", "kOID_CONSUMABLE_CURRENT_STATE10.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, fuserStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
@@ -656,8 +656,8 @@ namespace MPSBilling
 
                 try
                 {
-                    sbyte[] queryTransfRollerCC_Status = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "11.0", "kOID_CONSUMABLE_CURRENT_STATE11.0");
-                    decodeByteResults_AddTextInfoElement(consumTI, queryTransfRollerCC_Status, preconfiguredMask, preconfiguredInfo);
+                    sbyte[] rollerStatus = QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "11.0", "kOID_CONSUMABLE_CURRENT_STATE11.0");
+                    decodeByteResults_AddTextInfoElement(consumTI, rollerStatus, preconfiguredMask, preconfiguredInfo);
                     infoFound = true;
                 }
                 catch (Exception) { }
