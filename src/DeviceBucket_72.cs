@@ -45,7 +45,7 @@ namespace MPSBilling
 			{
 				TonerInfoPile = new Pile();
 
-				Hashtable _tonerInfoHash = Hashtable.Synchronized(new Hashtable(6));
+				Hashtable tonerInfoHash = Hashtable.Synchronized(new Hashtable(6));
 
 				// Each register is a bitmask with one bit per cartridge slot, bit 0 for slot 1.
 				// They stay 0 when a query fails, which means no slot is flagged.
@@ -124,14 +124,14 @@ namespace MPSBilling
 								continue;
 							}
 							TrackedInfo tiTonerInfo = null;
-							if (_tonerInfoHash.ContainsKey(colorString))
+							if (tonerInfoHash.ContainsKey(colorString))
 							{
-								tiTonerInfo = (TrackedInfo)_tonerInfoHash[colorString];
+								tiTonerInfo = (TrackedInfo)tonerInfoHash[colorString];
 							}
 							else
 							{
 								tiTonerInfo = CreateTonerInfo(colorString);
-								_tonerInfoHash[colorString] = tiTonerInfo;
+								tonerInfoHash[colorString] = tiTonerInfo;
 							}
 							AddTextInfo(tiTonerInfo, ApplianceDefs.kTONERLEVEL_ELEMENT, ink);
 						}
@@ -162,14 +162,14 @@ namespace MPSBilling
 						}
 						string status = QueryIntegerObject(SnmpDefs.kOID_PREFIX_AGENTx + i + SnmpDefs.kOID_POSTFIX_AGENTx_TEST_STATUS, "kOID_PREFIX_AGENTx" + i + "kOID_POSTFIX_AGENTx_TEST_STATUS");
 						TrackedInfo tiTonerInfo = null;
-						if (_tonerInfoHash.ContainsKey(head))
+						if (tonerInfoHash.ContainsKey(head))
 						{
-							tiTonerInfo = (TrackedInfo)_tonerInfoHash[head];
+							tiTonerInfo = (TrackedInfo)tonerInfoHash[head];
 						}
 						else
 						{
 							tiTonerInfo = CreateTonerInfo(head);
-							_tonerInfoHash[head] = tiTonerInfo;
+							tonerInfoHash[head] = tiTonerInfo;
 						}
 						AddTextInfo(tiTonerInfo, ApplianceDefs.kPRINT_HEAD_STATUS_ELEMENT, status);
 					}
@@ -194,14 +194,14 @@ namespace MPSBilling
 						if (colorString != null && (lowRegister & colorBit) == colorBit)
 						{ // Ink low
 							TrackedInfo tiTonerInfo = null;
-							if (_tonerInfoHash.ContainsKey(colorString))
+							if (tonerInfoHash.ContainsKey(colorString))
 							{
-								tiTonerInfo = (TrackedInfo)_tonerInfoHash[colorString];
+								tiTonerInfo = (TrackedInfo)tonerInfoHash[colorString];
 							}
 							else
 							{
 								tiTonerInfo = CreateTonerInfo(colorString);
-								_tonerInfoHash[colorString] = tiTonerInfo;
+								tonerInfoHash[colorString] = tiTonerInfo;
 							}
 							AddTextInfo(tiTonerInfo, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_LOW);
 						}
@@ -216,14 +216,14 @@ namespace MPSBilling
 						if (colorString != null && (outRegister & colorBit) == colorBit)
 						{ // Ink out
 							TrackedInfo tiTonerInfo = null;
-							if (_tonerInfoHash.ContainsKey(colorString))
+							if (tonerInfoHash.ContainsKey(colorString))
 							{
-								tiTonerInfo = (TrackedInfo)_tonerInfoHash[colorString];
+								tiTonerInfo = (TrackedInfo)tonerInfoHash[colorString];
 							}
 							else
 							{
 								tiTonerInfo = CreateTonerInfo(colorString);
-								_tonerInfoHash[colorString] = tiTonerInfo;
+								tonerInfoHash[colorString] = tiTonerInfo;
 							}
 							AddTextInfo(tiTonerInfo, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, SnmpDefs.kALERT_OUT);
 						}
@@ -232,9 +232,9 @@ namespace MPSBilling
 
 				// Every colour or head record collected above is added. The order follows
 				// Hashtable key order, not slot order.
-				foreach (string aKey in _tonerInfoHash.Keys)
+				foreach (string aKey in tonerInfoHash.Keys)
 				{
-					TonerInfoPile.addElement((TrackedInfo)_tonerInfoHash[aKey]);
+					TonerInfoPile.addElement((TrackedInfo)tonerInfoHash[aKey]);
 				}
 				TonerInfosQueried = true;
 
