@@ -195,8 +195,8 @@ namespace MPSBilling
 				catch (NoDataAddedException) { }
 				bool stapleSuccessLevel = false;
 				bool stapleSuccessState = false;
-				int stapleStateByteArrayValue = 0;
-				int stapleStateMaskArrayValue = 0;
+				int stapleStateValue = 0;
+				int stapleLevelValue = 0;
 				// One try covers all five status reads and decodes. Any exception here drops the
 				// alerts for every cartridge not yet decoded, while the levels already read are
 				// kept.
@@ -275,7 +275,7 @@ namespace MPSBilling
 						{
 							if (stapleCartridgeInfoStatus != null)
 							{
-								stapleStateByteArrayValue = convertBytesToInt(stapleCartridgeInfoStatus);
+								stapleStateValue = convertBytesToInt(stapleCartridgeInfoStatus);
 								stapleSuccessState = true;
 							}
 						}
@@ -313,7 +313,7 @@ namespace MPSBilling
 						{
 							if(stapleCartridgeInfoStatus != null)
 							{
-								stapleStateMaskArrayValue = convertBytesToInt(stapleCartridgeInfoStatus);
+								stapleLevelValue = convertBytesToInt(stapleCartridgeInfoStatus);
 								stapleSuccessLevel = true;
 							}
 						}
@@ -340,7 +340,7 @@ namespace MPSBilling
 						// Slots 8 and 9 are read whatever slots 6 and 7 held. When they answer,
 						// they overwrite the staple state and level taken from slots 6 and 7.
 						sbyte[] stapleCartridgeInfoStatusState = this.QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "8.0", "kOID_CONSUMABLE_CURRENT_STATE8.0");
-						stapleStateByteArrayValue = convertBytesToInt(stapleCartridgeInfoStatusState);
+						stapleStateValue = convertBytesToInt(stapleCartridgeInfoStatusState);
 						stapleSuccessState = true;
 					}
 					catch (Exception)
@@ -349,7 +349,7 @@ namespace MPSBilling
 					try
 					{
 						sbyte[] stapleCartridgeInfoStatusLevel = this.QueryBinaryObject(SnmpDefs.kOID_CONSUMABLE_CURRENT_STATE + "9.0", "kOID_CONSUMABLE_CURRENT_STATE9.0");
-						stapleStateMaskArrayValue = convertBytesToInt(stapleCartridgeInfoStatusLevel);
+						stapleLevelValue = convertBytesToInt(stapleCartridgeInfoStatusLevel);
 						stapleSuccessLevel = true;
 					}
 					catch (Exception)
@@ -384,56 +384,56 @@ namespace MPSBilling
 				}
 				if (stapleSuccessState)
 				{
-					string msg_staplelevel;
-					string altrmsg;
+					string stapleLevelResult;
+					string stapleControlPanelStateResult;
 					// Bit 11 is tested before bit 12, so when both are set the staple is reported
 					// as low rather than empty.
-					if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
+					if ( (stapleStateValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_LOW;
-						altrmsg = SnmpDefs.kALERT_LOW;
+						stapleLevelResult = SnmpDefs.kALERT_LOW;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
-					else if ( (stapleStateByteArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
+					else if ( (stapleStateValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_EMPTY;
-						altrmsg = SnmpDefs.kALERT_EMPTY;
+						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
 					}
 					else
 					{
-						msg_staplelevel = SnmpDefs.kALERT_OK;
-						altrmsg = null;
+						stapleLevelResult = SnmpDefs.kALERT_OK;
+						stapleControlPanelStateResult = null;
 					}
-					AddTextInfo(staple, ApplianceDefs.kTONERLEVEL_ELEMENT, msg_staplelevel);
-					if (altrmsg != null)
+					AddTextInfo(staple, ApplianceDefs.kTONERLEVEL_ELEMENT, stapleLevelResult);
+					if (stapleControlPanelStateResult != null)
 					{
-						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, altrmsg);
+						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATE_ELEMENT, stapleControlPanelStateResult);
 					}
 				}
 				// The level path repeats the state decoding but writes to the secondary elements.
 				// This keeps a result from one slot from overwriting the other.
 				if (stapleSuccessLevel)
 				{
-					string msg_staplelevel;
-					string altrmsg;
-					if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
+					string stapleLevelResult;
+					string stapleControlPanelStateResult;
+					if ( (stapleLevelValue & SnmpDefs.kINT_BIT_11) == SnmpDefs.kINT_BIT_11)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_LOW;
-						altrmsg = SnmpDefs.kALERT_LOW;
+						stapleLevelResult = SnmpDefs.kALERT_LOW;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_LOW;
 					}
-					else if ( (stapleStateMaskArrayValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
+					else if ( (stapleLevelValue & SnmpDefs.kINT_BIT_12) == SnmpDefs.kINT_BIT_12)
 					{
-						msg_staplelevel = SnmpDefs.kALERT_EMPTY;
-						altrmsg = SnmpDefs.kALERT_EMPTY;
+						stapleLevelResult = SnmpDefs.kALERT_EMPTY;
+						stapleControlPanelStateResult = SnmpDefs.kALERT_EMPTY;
 					}
 					else
 					{
-						msg_staplelevel = SnmpDefs.kALERT_OK;
-						altrmsg = null;
+						stapleLevelResult = SnmpDefs.kALERT_OK;
+						stapleControlPanelStateResult = null;
 					}
-					AddTextInfo(staple, ApplianceDefs.kTONERLEVELSECONDARY_ELEMENT, msg_staplelevel);
-					if (altrmsg != null)
+					AddTextInfo(staple, ApplianceDefs.kTONERLEVELSECONDARY_ELEMENT, stapleLevelResult);
+					if (stapleControlPanelStateResult != null)
 					{
-						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATESECONDARY_ELEMENT, altrmsg);
+						AddTextInfo(staple, ApplianceDefs.kTONERCONTROLPANELSTATESECONDARY_ELEMENT, stapleControlPanelStateResult);
 					}
 				}
 				// The staple entry is added when either the state or the level was decoded, and it
