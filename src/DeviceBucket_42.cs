@@ -96,7 +96,7 @@ namespace MPSBilling
                 {
                     // Rethrown as a general error, so no pile is stored and PageCountsQueried
                     // stays false; a later call will run the queries again.
-                    string errorCode = ErrorDefs.BuildErrorStr("4", "2", ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_HARD_DISK_MISSING);
+                    string errorCode = ErrorDefs.BuildErrorStr(ErrorDefs.KSeverityFatal, ErrorDefs.KMajorErrorApp, ApplianceDefs.kMINOR_ERROR_DEVQUERY, ApplianceDefs.kLOCAL_ERROR_HARD_DISK_MISSING);
                     string errorText = ApplianceDefs.kLOCAL_ERROR_DEF_HARD_DISK_MISSING;
                     throw new DeviceQueryGeneralException(errorCode + " " + errorText);
                 }
